@@ -122,6 +122,7 @@ namespace Publish
             try
             {
                 zOut = new ZipOutputStream(memoryStream);
+                zOut.UseZip64 = UseZip64.Off;
                 // Level 9 trades CPU time for the smallest output.
                 zOut.SetLevel(9);   //Set Compression -- (9 = Best Compression)
 

@@ -15,7 +15,7 @@ namespace Publish
         /// <summary>
         /// Namespace for AMP information
         /// </summary>
-        internal const string AMP_NAMESPACE_URI = "http://www.vendor.example/AMP.xsd";
+        internal const string AMP_NAMESPACE_URI = "http://www.welrevan.com/AMP.xsd";
 
         /// <summary>
         /// Marker for CDA location, replaced by the XSL creator

@@ -2478,7 +2478,7 @@ namespace Publish.Processing {
                                     // definitions: depth 3 uses the first.
                                     newTemplate.AppendLine(("<xsl:if test=\"$ListDepth mod " + section.PlainTextListDefinitions.Count 
                                                     + " = " + listNum + " and position()=1\">"));
-                                    if ((section.PlainTextListDefinitions[listNum].Type == listType.numbered)) {
+                                    if ((section.PlainTextListDefinitions[listNum].Type == listType.numbering)) {
                                         newTemplate.AppendLine("<xsl:value-of select=\"$ListItemIndex\"/>");
                                     }
                                     else if ((section.PlainTextListDefinitions[listNum].Type == listType.letters)) {
@@ -2506,7 +2506,7 @@ namespace Publish.Processing {
                                 newTemplate.AppendLine("]]></xsl:text>");
                                 newTemplate.AppendLine(("<xsl:if test=\"$ListDepth mod " + output.PlainTextListDefinitions.Count 
                                                 + " = " + listNum + " and position()=1\">"));
-                                if ((output.PlainTextListDefinitions[listNum].Type == listType.numbered)) {
+                                if ((output.PlainTextListDefinitions[listNum].Type == listType.numbering)) {
                                     newTemplate.AppendLine("<xsl:value-of select=\"$ListItemIndex\"/>");
                                 }
                                 else if ((output.PlainTextListDefinitions[listNum].Type == listType.letters)) {
@@ -2637,7 +2637,7 @@ namespace Publish.Processing {
                         for (int num = 0; (num < section.PlainTextListDefinitions.Count); num++) {
                             newTemplate.AppendLine(("<xsl:if test=\"$ListDepth mod " + section.PlainTextListDefinitions.Count 
                                             + " = " + num + "\">"));
-                            if ((section.PlainTextListDefinitions[num].Type == listType.numbered)) {
+                            if ((section.PlainTextListDefinitions[num].Type == listType.numbering)) {
                                 newTemplate.AppendLine("<xsl:value-of select=\"$ListItemIndex\"/>");
                             }
                             else if ((section.PlainTextListDefinitions[num].Type == listType.letters)) {
@@ -2663,7 +2663,7 @@ namespace Publish.Processing {
                         for (int num = 0; (num < output.PlainTextListDefinitions.Count); num++) {
                             newTemplate.AppendLine(("<xsl:if test=\"$ListDepth mod " + output.PlainTextListDefinitions.Count 
                                             + " = " + num + "\">"));
-                            if ((output.PlainTextListDefinitions[num].Type == listType.numbered)) {
+                            if ((output.PlainTextListDefinitions[num].Type == listType.numbering)) {
                                 newTemplate.AppendLine("<xsl:value-of select=\"$ListItemIndex\"/>");
                             }
                             else if ((output.PlainTextListDefinitions[num].Type == listType.letters)) {
