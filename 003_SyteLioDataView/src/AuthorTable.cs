@@ -231,9 +231,7 @@ namespace SyteLio.DataView
 			Columns.Add(STATUS, Type.GetType("System.String"));
 			Columns.Add(NAME, Type.GetType("System.String"));
 			Columns.Add(OID, Type.GetType("System.String"));
-			// The key is looked up by the column name "OID", while the column itself is added
-			// under the OID field's value.
-			PrimaryKey = new DataColumn[1] { Columns["OID"] };
+			PrimaryKey = new DataColumn[1] { Columns[OID] };
 			columnVisiblilty_.Add(NEW,true);
 			columnVisiblilty_.Add(MODIFIED,true);
 			columnVisiblilty_.Add(DELETED,true);
@@ -583,7 +581,7 @@ namespace SyteLio.DataView
 					dr[ID] = (string)eidCache[ap.externalId];
 				else
 					dr[ID] = ap.externalId;
-				dr[OID] = ap.objectId;
+				dr[OID] = ObjectIdTools.toString(ap.objectId);
 				dr[STATUS] = "Training Enabled";
 				// A new author has no score yet, so it starts at "0.000".
 				dr[QSCORE] = "0.000";

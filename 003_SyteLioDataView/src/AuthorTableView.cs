@@ -344,7 +344,7 @@ namespace SyteLio.DataView {
                         firstOID = gridEX1.SelectedItems[i].GetRow().RowIndex;
 
                         // If building an ObjectId throws, the catch raises empty args instead.
-                        oids[i] = ObjectIdTools.contruct(DataSource.Rows[firstOID][AuthorTable.OID].ToString());
+                        oids[i] = ObjectIdTools.construct(DataSource.Rows[firstOID][AuthorTable.OID].ToString());
                     }
                     OnAuthorSelected(new AuthorTableViewEventArgs(oids));
                     updateVisibleColumns();

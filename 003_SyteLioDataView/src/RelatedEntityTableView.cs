@@ -353,7 +353,7 @@ namespace SyteLio.DataView
 						{
 							row = gridEX1.SelectedItems[ii].GetRow().RowIndex;
 							// Each id is rebuilt from the string form of the row's OID column.
-							oids[ii] = ObjectIdTools.contruct(DataSource.Rows[row][RelatedEntityTable.OID].ToString());
+							oids[ii] = ObjectIdTools.construct(DataSource.Rows[row][RelatedEntityTable.OID].ToString());
 						}
 						OnRelatedEntitySelected(new RelatedEntityTableViewEventArgs(oids));
 					}
