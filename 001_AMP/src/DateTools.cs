@@ -214,7 +214,7 @@ namespace AMP
 		public bool addDate(string formatString)
 		{
 			if( formatStrings.Contains(formatString) ) return false;
-			string display = EvnoRexPublish.FormatCdaDate(formatString);	
+			string display = EvnoRexPublish.EvnoRexPublish.FormatCdaDate(formatString);	
 			return addDate(formatString, display);
 		}
 

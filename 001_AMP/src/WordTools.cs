@@ -13,14 +13,12 @@ using SyteLio.ErrorReporting;
 using AMP.TaskPanel.Templates;
 using AMP.Ribbons;
 using AMP.Preview;
-using SyteLio.ServiceTreeBrowser;
+using SyteLio.DataView;
 using SyteLio;
 using SyteLio.ServerAccess;
 using System.Security.AccessControl;
 using System.Text.RegularExpressions;
-using AMP.Shared;
 using System.Threading;
-using Janus.Windows.UI.Dock;
 
 namespace AMP {
     public partial class WordTools {
@@ -28,7 +26,7 @@ namespace AMP {
 
         #region Statics
         private static DateTools dateTools = new AMP.DateTools();
-        private static SyteLio.ServiceTreeBrowser.TreeView treeBrowser_ = null;
+        private static FastServiceCatalogTree treeBrowser_ = null;
 
         public static object missing_ = System.Type.Missing;
         private static XmlDocument ampSchema_ = null;
@@ -753,9 +751,9 @@ namespace AMP {
             AMP.DocumentModel.WrittenFormCache.GetWebSectionVocab(oidObj);
         }
 
-        public static SyteLio.ServiceTreeBrowser.TreeView GetServiceTreeControl() {
-            if (treeBrowser_ == null || treeBrowser_.isEmpty()) {
-                treeBrowser_ = new SyteLio.ServiceTreeBrowser.TreeView();
+        public static FastServiceCatalogTree GetServiceTreeControl() {
+            if (treeBrowser_ == null || treeBrowser_.treeView1.Nodes.Count == 0) {
+                treeBrowser_ = new FastServiceCatalogTree();
                 treeBrowser_.Dock = System.Windows.Forms.DockStyle.Fill;
                 try {
                     ObjectId customer = ObjectIdTools.construct(ServerAccessConfigDialog.getSingleton().Customer);
@@ -763,7 +761,7 @@ namespace AMP {
                     string name = ServerAccessConfigDialog.getSingleton().CustomerDisplayName;
                     bool releaseCandidate = false;
                     bool shippable = true;
-                    treeBrowser_.BuildTree(name, customer, null, null, releaseCandidate, shippable);
+                    treeBrowser_.IniTree(name, customer, null, null, false, false);
                 } catch (Exception e) {
                     MessageBox.Show(e.Message);
                 }

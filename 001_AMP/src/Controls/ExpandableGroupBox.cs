@@ -26,6 +26,8 @@ namespace AMP.Controls
         /// </summary>
         int oldHeight = 100;
         Color borderColor = Color.Black;
+        bool highlighted = false;
+        Color unhighlightedBackColor;
         
         public ExpandableGroupBox()
         {
@@ -100,8 +102,25 @@ namespace AMP.Controls
                 expandButton_Click(expandButton, EventArgs.Empty);
         }
 
+        /// <summary>
+        /// Tints the box (caption strip included, so it shows while collapsed) to mark the part of
+        /// a panel that belongs to the element under Word's cursor; clearing it gives back the
+        /// colour the box had before.
+        /// </summary>
         public void setHighlight(bool flag)
         {
+            if (flag == highlighted)
+                return;
+            highlighted = flag;
+            if (highlighted)
+            {
+                unhighlightedBackColor = BackColor;
+                BackColor = SystemColors.Info;
+            }
+            else
+            {
+                BackColor = unhighlightedBackColor;
+            }
         }
 
         public bool ShowAddRemove

@@ -592,17 +592,11 @@ namespace AMP.DocumentModel
 				// of the case of the item titles.
 				int index = ArrayList.Adapter(checkedListBox1.Items).BinarySearch(typedText, new CaseInsensitiveComparer());
 				if(index < 0) {
-					index = -index;
+					index = ~index;
 				}
 				if(0 <= index && index < checkedListBox1.Items.Count) {
 					// BinarySearch returns the bitwise complement of the insertion point when
-					// there is no match, so negating it gives the insertion point plus one; the
-					// step back below corrects for that. For example, a miss with insertion point
-					// 3 returns -4, which becomes 4, and if typedText sorts before item 4 the
-					// index drops to 3.
-					if(index > 0 && new CaseInsensitiveComparer().Compare(typedText, checkedListBox1.Items[index]) < 0) {
-						index--;
-					}
+					// there is no match, so ~index is the first item that sorts after typedText.
 					checkedListBox1.SelectedIndex = index;
 				}
 				e.Handled = true;
@@ -814,7 +808,7 @@ namespace AMP.DocumentModel
 			docModelXml.XmlResolver = null;
 			docModelXml.LoadXml(content);
 			
-			XmlNamespaceManager nsmgr = SyteLio.DataView.Util.newCdsXmlNamespaceManager(docModelXml);
+			XmlNamespaceManager nsmgr = WordTools.NewCdsXmlNamespaceManager(docModelXml);
 			
 			XmlNodeList sections = docModelXml.SelectNodes("/documentModelObject/allowableSections/hl7:component/hl7:section", nsmgr);
             

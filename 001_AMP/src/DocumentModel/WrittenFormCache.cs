@@ -11,7 +11,7 @@ using AMP.Properties;
 using SyteLio;
 using SyteLio.DataView;
 using SyteLio.ServerAccess;
-using AnyModal.Controls;
+using EvnoRex.Controls;
 using AnyModal.ConfigurationManager;
 using SyteLio.ErrorReporting;
 

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using AMP.TaskPanel.Banner;
 
 namespace AMP.Upgrade
 {

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 
 using Word = Microsoft.Office.Interop.Word;
-using Office = Microsoft.Office.Core;
 
 namespace AMP.TaskPanel.Config
 {

@@ -3,16 +3,12 @@ using System.Collections;
 using System.Windows.Forms;
 using System.Threading;
 using Microsoft.Office.Interop.Word;
-using AMP.Data;
 using AMP.DocumentModel;
-using CdsDataViewLib;
 using Microsoft.Office.Tools;
 using Word = Microsoft.Office.Interop.Word;
 using AMP.Controls;
 using SyteLio.ErrorReporting;
 using System.Windows.Forms.Design;
-using AMP.EnumStrings;
-using AMP.Validation;
 
 namespace AMP.TaskPanel.Error
 {
@@ -200,7 +196,7 @@ namespace AMP.TaskPanel.Error
                     string errorText = node.BaseName + " : " +  node.ValidationErrorText[true];
                     // Drops the namespace prefix so the message reads as the element name and the
                     // text.
-                    errorText = errorText.Replace("{http://schemas.example/AMP.xsd}", "");
+                    errorText = errorText.Replace("{" + WordTools.AMP_NAMESPACE + "}", "");
                     addError(errorText , node);
                 }
             }
@@ -273,7 +269,7 @@ namespace AMP.TaskPanel.Error
                             {
                                 // evaluate for syntax error
                                 String xmlstring = "<?xml version='1.0'?>\n<test/>";
-                                AnyModalPublish.SaxonXpath(xmlstring, xpath);
+                                EvnoRexPublish.EvnoRexPublish.SaxonXpath(xmlstring, xpath);
                             }
                             catch (Exception exp)
                             {
@@ -503,8 +499,8 @@ namespace AMP.TaskPanel.Error
                                 {
                                     // Index [1] needs the delimiter in parentCode. It is put there
                                     // by the recursive call below, which joins with "#".
-                                    curSectionName = parentCode.Split(WordTools.FILTER_DELIMITER)[0];
-                                    curSubSecName = parentCode.Split(WordTools.FILTER_DELIMITER)[1];
+                                    curSectionName = parentCode.Split('#')[0];
+                                    curSubSecName = parentCode.Split('#')[1];
                                     curSubsubSecName = childSecFilter;
                                 }
 

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 
 using System.Windows.Forms;
-using Microsoft.Office.Tools.Word;
 
 using AMP.Properties;
 

@@ -86,9 +86,9 @@ namespace AMP.TaskPanel.Templates
         }
         // The panel is refreshed even when all load attempts failed.
         Library lib = Globals.ThisAddIn.getLibraryPanel();
-        if (lib != null)
+        if (lib != null && lib.IsHandleCreated)
         {
-            lib.updateUI();
+            lib.BeginInvoke(new MethodInvoker(lib.UpdateFromRibbon));
         }        
     }
 
@@ -106,6 +106,13 @@ namespace AMP.TaskPanel.Templates
             Filename = filename;
             libName_ = dataNode.SelectSingleNode("libName").InnerText;            
             updateFromDom(dataNode);
+            if (filename != null)
+            {
+                myWatcher = new FileSystemWatcher(Path.GetDirectoryName(Path.GetFullPath(filename)), Path.GetFileName(filename));
+                myWatcher.NotifyFilter = NotifyFilters.LastWrite;
+                myWatcher.Changed += new FileSystemEventHandler(myWatcher_Changed);
+                myWatcher.EnableRaisingEvents = true;
+            }
         }
 
 

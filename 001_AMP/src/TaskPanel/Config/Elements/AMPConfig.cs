@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 
 using Word = Microsoft.Office.Interop.Word;
-using Office = Microsoft.Office.Core;
 
 namespace AMP.TaskPanel.Config.Elements
 {

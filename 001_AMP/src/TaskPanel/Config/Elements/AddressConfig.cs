@@ -3,13 +3,11 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using WelteVik.Tools.TreeBrowser;
 
 using AMP.Controls;
 
 using Microsoft.Office.Interop.Word;
 
-using Janus.Windows.Common;
 
 namespace AMP.TaskPanel.Config.Elements {
     /// <summary>

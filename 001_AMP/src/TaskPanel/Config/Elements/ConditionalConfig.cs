@@ -3,7 +3,6 @@ namespace AMP.TaskPanel.Config.Elements {
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
-    using Microsoft.Office.Core;
     using Microsoft.Office.Interop.Word;
     using AMP.CDA;
 
@@ -50,7 +49,7 @@ namespace AMP.TaskPanel.Config.Elements {
                     // The path is evaluated against a one-element document only to surface syntax
                     // errors. The result is ignored.
                     string sampleXml = "<?xml version='1.0'?>\n<test/>";
-                    AnyModalPublish.SaxonXpath(sampleXml, this.pathBox.Text);
+                    EvnoRexPublish.EvnoRexPublish.SaxonXpath(sampleXml, this.pathBox.Text);
                     this.errorLabel.Text = "";
                     this.errorPanel.Visible = false;
                 }

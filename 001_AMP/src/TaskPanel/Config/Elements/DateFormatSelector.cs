@@ -64,6 +64,7 @@ namespace AMP.TaskPanel.Config.Elements
             loading_ = true;
 
             this.node_ = node;
+            loadFormats(); // the shared list may have changed through another selector
             String format = WordTools.GetAttribute(node_, WordTools.ATTR_DATEFORMAT, "");
 
             // A format missing from the shared list is added first so it can be shown. The index

@@ -1,4 +1,3 @@
-using AMP.OutlookAddIn;
 using System;
 using System.Windows.Forms;
 using Microsoft.Office.Interop.Word;

@@ -6,10 +6,7 @@ using System.Windows.Forms;
 using Microsoft.Office.Interop.Word;
 using SyteLio.ErrorReporting;
 
-using SyteLio.BRSF.WordTools;
-using AMP.SchemaManagement;
 using AMP.Controls;
-using AMP.TaskPane;
 
 
 

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 
 using System.Windows.Forms;
-using Microsoft.Office.Tools.Word;
 using Word = Microsoft.Office.Interop.Word;
 
 
@@ -65,7 +64,7 @@ namespace AMP.TaskPanel.Config.Elements
                     // The expression's result is ignored, so a minimal document is enough. Only
                     // whether it evaluates without throwing matters.
                     string testXml = "<?xml version='1.0'?>\n<test/>";
-                    AnyModalPublish.SaxonXpath(testXml, pathBox.Text);
+                    EvnoRexPublish.EvnoRexPublish.SaxonXpath(testXml, pathBox.Text);
                     errorPanel.Visible = false;
                     errorLabel.Text = "";
                 }
