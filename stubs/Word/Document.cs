@@ -90,6 +90,7 @@ namespace Microsoft.Office.Interop.Word
         public StoryRanges StoryRanges { get { return new StoryRanges(this); } }
         public Sections Sections { get { return new Sections(this); } }
         public Variables Variables { get { return new Variables(this); } }
+        public Bookmarks Bookmarks { get { return new Bookmarks(MainStory, 0, MainStory.Length); } }
 
         // ------------------------------------------------------------------ internals
 

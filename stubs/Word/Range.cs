@@ -83,7 +83,7 @@ namespace Microsoft.Office.Interop.Word
             }
         }
 
-        public Range Duplicate { get { return new Range(story, start, end, anchor); } }
+        public Range Duplicate { get { Range d = new Range(story, start, end, anchor); d.stepOut = stepOut; return d; } }
 
         public void WholeStory()
         {
@@ -176,7 +176,7 @@ namespace Microsoft.Office.Interop.Word
         /// <summary>Makes this range the selection of the document's window.</summary>
         public void Select()
         {
-            story.Doc.ActiveWindow.Selection.MoveTo(story, start, end, Anchor);
+            story.Doc.ActiveWindow.Selection.MoveTo(story, start, end, Anchor, stepOut);
         }
 
         /// <summary>The AMP elements within or partly within the range, in document order.</summary>
@@ -246,6 +246,7 @@ namespace Microsoft.Office.Interop.Word
 
         public Tables Tables { get { return new Tables(story, start, end); } }
         public Fields Fields { get { return new Fields(this); } }
+        public Bookmarks Bookmarks { get { return new Bookmarks(story, start, end); } }
 
         /// <summary>The look of the range's first run; setting it gives every run in the range
         /// that look.</summary>

@@ -78,13 +78,16 @@ namespace Microsoft.Office.Interop.Word
 
         public void SetRange(int Start, int End) { Changing(() => r.SetRange(Start, End)); }
 
-        internal void MoveTo(Story story, int start, int end, XmlElement anchor)
+        /// <summary>Moves the selection to a range (Range.Select), keeping where that range stands
+        /// just past an element's end.</summary>
+        internal void MoveTo(Story story, int start, int end, XmlElement anchor, XmlElement stepOut)
         {
             Changing(() =>
             {
                 if (r.story != story) { r = new Range(story, start, end); }
                 r.SetRange(start, end);
                 r.anchor = anchor;
+                r.stepOut = stepOut;
             });
         }
 

@@ -67,6 +67,24 @@ namespace AMP.Tests
             }
         }
 
+        /// <summary>An AMP element in Word's custom-XML form; attrs are name, value pairs.</summary>
+        public static string AmpElement(string name, string content, params string[] attrs)
+        {
+            string pr = "";
+            for (int i = 0; i < attrs.Length; i += 2)
+                pr += "<w:attr w:name=\"" + attrs[i] + "\" w:val=\"" + attrs[i + 1] + "\"/>";
+            if (pr.Length > 0)
+                pr = "<w:customXmlPr>" + pr + "</w:customXmlPr>";
+            return "<w:customXml w:uri=\"" + WordTools.AMP_NAMESPACE + "\" w:element=\"" + name + "\">" + pr + content + "</w:customXml>";
+        }
+
+        /// <summary>PlainDocument with its body replaced.</summary>
+        public static string DocumentWithBody(string body)
+        {
+            return PlainDocument.Replace(
+                "<w:p><w:r><w:t>Report of the visit.</w:t></w:r></w:p><w:p><w:r><w:t>Findings.</w:t></w:r></w:p>", body);
+        }
+
         /// <summary>A plain two-paragraph document in flat-OPC WordML.</summary>
         public const string PlainDocument =
             "<?xml version=\"1.0\" standalone=\"yes\"?><?mso-application progid=\"Word.Document\"?>" +

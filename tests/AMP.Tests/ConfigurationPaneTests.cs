@@ -35,12 +35,7 @@ namespace AMP.Tests
 
         private static string E(string name, string content, params string[] attrs)
         {
-            string pr = "";
-            for (int i = 0; i < attrs.Length; i += 2)
-                pr += "<w:attr w:name=\"" + attrs[i] + "\" w:val=\"" + attrs[i + 1] + "\"/>";
-            if (pr.Length > 0)
-                pr = "<w:customXmlPr>" + pr + "</w:customXmlPr>";
-            return "<w:customXml w:uri=\"" + WordTools.AMP_NAMESPACE + "\" w:element=\"" + name + "\">" + pr + content + "</w:customXml>";
+            return AddInHost.AmpElement(name, content, attrs);
         }
 
         private static string R(string text)
@@ -64,8 +59,7 @@ namespace AMP.Tests
         {
             if (amp)
                 body = E("AMP", body, "sectionOrdering", "template");
-            doc_ = host_.Open(AddInHost.PlainDocument.Replace(
-                "<w:p><w:r><w:t>Report of the visit.</w:t></w:r></w:p><w:p><w:r><w:t>Findings.</w:t></w:r></w:p>", body));
+            doc_ = host_.Open(AddInHost.DocumentWithBody(body));
         }
 
         private static Word.XMLNode find(Word.XMLNodes nodes, string name)

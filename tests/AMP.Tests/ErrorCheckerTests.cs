@@ -35,12 +35,7 @@ namespace AMP.Tests
         /// <summary>An AMP element; attrs are name=value pairs.</summary>
         private static string E(string name, string content, params string[] attrs)
         {
-            string pr = "";
-            for (int i = 0; i < attrs.Length; i += 2)
-                pr += "<w:attr w:name=\"" + attrs[i] + "\" w:val=\"" + attrs[i + 1] + "\"/>";
-            if (pr.Length > 0)
-                pr = "<w:customXmlPr>" + pr + "</w:customXmlPr>";
-            return "<w:customXml w:uri=\"" + AMP_NS + "\" w:element=\"" + name + "\">" + pr + content + "</w:customXml>";
+            return AddInHost.AmpElement(name, content, attrs);
         }
 
         private static string P(string text)
@@ -56,16 +51,8 @@ namespace AMP.Tests
 
         private Word.Document open(string ampContent, string ordering = "template")
         {
-            return host_.Open(
-                "<?xml version=\"1.0\" standalone=\"yes\"?><?mso-application progid=\"Word.Document\"?>" +
-                "<pkg:package xmlns:pkg=\"http://schemas.microsoft.com/office/2006/xmlPackage\">" +
-                "<pkg:part pkg:name=\"/_rels/.rels\" pkg:contentType=\"application/vnd.openxmlformats-package.relationships+xml\"><pkg:xmlData>" +
-                "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument\" Target=\"word/document.xml\"/></Relationships>" +
-                "</pkg:xmlData></pkg:part>" +
-                "<pkg:part pkg:name=\"/word/document.xml\" pkg:contentType=\"application/vnd.openxmlformats-officedocument.wordprocessingml.document.main+xml\"><pkg:xmlData>" +
-                "<w:document xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\"><w:body>" +
-                E("AMP", P("Report") + ampContent, "sectionOrdering", ordering) +
-                "<w:sectPr/></w:body></w:document></pkg:xmlData></pkg:part></pkg:package>");
+            return host_.Open(AddInHost.DocumentWithBody(
+                E("AMP", P("Report") + ampContent, "sectionOrdering", ordering)));
         }
 
         // ---- running the checker ----

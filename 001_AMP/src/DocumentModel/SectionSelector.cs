@@ -196,7 +196,7 @@ namespace AMP.DocumentModel
 		}
 
 		public void ClearChecked() {
-			foreach(int i in checkedListBox1.CheckedIndices) {
+			foreach(int i in new ArrayList(checkedListBox1.CheckedIndices)) {
 				checkedListBox1.SetItemChecked(i, false);
 			}
 		}
@@ -703,7 +703,7 @@ namespace AMP.DocumentModel
 		}
 
 		private void clearAllButton_Click(object sender, System.EventArgs e) {
-			foreach(int i in checkedListBox1.CheckedIndices) {
+			foreach(int i in new ArrayList(checkedListBox1.CheckedIndices)) {
 					checkedListBox1.SetItemChecked(i, false);
 				}
 		}

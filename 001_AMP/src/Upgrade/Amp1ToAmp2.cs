@@ -173,7 +173,7 @@ namespace AMP.Upgrade
             try
             {
                 // Tagging can fail when the range reaches the last character of the story.
-                myNode = storyRange.XMLNodes.Add(element, WordTools.WELREVAN_NS, ref where);
+                myNode = storyRange.XMLNodes.Add(element, WordTools.AMP_NAMESPACE, ref where);
             }
             catch (Exception)   // Last character of story cannot be tagged
             {
@@ -188,7 +188,7 @@ namespace AMP.Upgrade
                 r.MoveStart(ref unit, ref count);
                 where = r;
 
-                myNode = storyRange.XMLNodes.Add(element, WordTools.WELREVAN_NS, ref where);
+                myNode = storyRange.XMLNodes.Add(element, WordTools.AMP_NAMESPACE, ref where);
             }
 
             return myNode;

@@ -21,6 +21,7 @@ namespace Microsoft.Office.Tools.Ribbon
             Name = ribbon.Name;
             Dock = DockStyle.Top;
             GripStyle = ToolStripGripStyle.Hidden;
+            LayoutStyle = ToolStripLayoutStyle.Flow; // wraps onto more rows in a narrow window
             Rebuild();
             ribbon_.ComponentChanged += new EventHandler(ribbon_ComponentChanged);
         }
