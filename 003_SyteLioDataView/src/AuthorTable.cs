@@ -557,9 +557,6 @@ namespace SyteLio.DataView
 					Rows[row][ID] = (string)eidCache[ap.externalId];
 				else
 					Rows[row][ID] = ap.externalId;
-				// Editing an existing author shows the status as "Training Enabled" in the grid,
-				// though the status cache is left as it was.
-				Rows[row][STATUS] = "Training Enabled";
 				return;
 			} else
 				if (newCache.Contains(ap.externalId))
@@ -723,7 +720,9 @@ namespace SyteLio.DataView
 							int row = containsID(ap.externalId);
 							// containsID must be called before the eid entry is gone for an
 							// id-changed author; it is removed in the line above, so such a row is
-							// only found by its original id.
+							// only found by its original id. The row leaves the build's content too,
+							// so the next BuildTable does not remove it again.
+							currentTableContent_.Remove((string)Rows[row][OID]);
 							Rows.RemoveAt(row);
 							succ++;
 						}
@@ -906,7 +905,8 @@ namespace SyteLio.DataView
 			eidCache.Clear();
 			newCache.Clear();
 			deleteCache.Clear();
-			BuildTable(true);
+			// A full build, so the rows lose their New, Modified and Deleted marks.
+			BuildTable(false);
 		}
 		/// <summary>
 		/// Return a string containing the name of an author.  Concatenates the various

@@ -320,11 +320,12 @@ namespace SyteLio.DataView {
         {
             try
             {
-                // An empty selection raises empty args every time and leaves lastSelection_
-                // unchanged.
+                // An empty selection raises empty args every time and clears lastSelection_, so
+                // choosing the same row again is reported.
                 if (gridEX1.SelectedItems.Count == 0)
                 {
                     OnAuthorSelected(new AuthorTableViewEventArgs());
+                    this.lastSelection_ = -1;
                 }
                 else
                 {

@@ -222,9 +222,6 @@ namespace SyteLio.DataView
 				ObjectId[] svcOidsAtRoot = catalog.listMultipleServicesBelow(this.serviceNames_, this.root_);
 				if (svcOidsAtRoot!=null) 
 					svcOids.AddRange(svcOidsAtRoot);
-				// Marked as loaded so findNode and expanding do not fetch the root's children
-				// again.
-				rootNode.ChildrenInitialized = true;
 			} else {
 				if (this.serviceNames_==null) 
 				    svcOids.AddRange(catalog.listServicesBelow(null, this.root_));
@@ -366,9 +363,11 @@ namespace SyteLio.DataView
 			string[] split = root.Split('.');
 			string currentNode = "";
 			OIdNode node = (OIdNode)this.nodeHash_[currentNode];
+			string givenName = name;
 			for (int i = 0; i<split.Length; i++) 
 			{
 				currentNode = currentNode + split[i];
+				name = (i == split.Length -1) ? givenName : null;
 				if (this.nodeHash_.Contains(currentNode)) {
 					node = (OIdNode)this.nodeHash_[currentNode];
 				} else {

@@ -346,6 +346,8 @@ namespace Janus.Windows.GridEX
         private HideSelection hideSelection_ = HideSelection.Highlight;
         private SelectionMode selectionMode_ = SelectionMode.SingleSelection;
         private VisualStyle visualStyle_ = VisualStyle.Standard;
+        // Set while RetrieveStructure rebuilds the columns; SelectionChanged is not raised meanwhile.
+        private bool retrieving_;
 
         public event RowActionEventHandler RowDoubleClick;
         public event EventHandler SelectionChanged;
@@ -363,7 +365,7 @@ namespace Janus.Windows.GridEX
             grid_.MultiSelect = false;
             // The grid binds even before the control is placed on a form.
             grid_.BindingContext = new BindingContext();
-            grid_.SelectionChanged += delegate(object s, EventArgs e) { if (SelectionChanged != null) SelectionChanged(this, e); };
+            grid_.SelectionChanged += delegate(object s, EventArgs e) { if (SelectionChanged != null && !retrieving_) SelectionChanged(this, e); };
             grid_.CellDoubleClick += delegate(object s, DataGridViewCellEventArgs e)
             {
                 if (e.RowIndex >= 0 && RowDoubleClick != null)
@@ -392,6 +394,7 @@ namespace Janus.Windows.GridEX
         /// <summary>Makes one column per data column of the bound table, keyed by the column name.</summary>
         public void RetrieveStructure()
         {
+            retrieving_ = true;
             grid_.Columns.Clear();
             rootTable_.Columns.Clear();
             rootTable_.FormatConditions.Clear();
@@ -399,7 +402,10 @@ namespace Janus.Windows.GridEX
             if (table == null && dataSource_ is DataView)
                 table = ((DataView)dataSource_).Table;
             if (table == null)
+            {
+                retrieving_ = false;
                 return;
+            }
             foreach (DataColumn dc in table.Columns)
             {
                 DataGridViewColumn c = dc.DataType == typeof(bool) ? (DataGridViewColumn)new DataGridViewCheckBoxColumn() : new DataGridViewTextBoxColumn();
@@ -410,6 +416,7 @@ namespace Janus.Windows.GridEX
                 grid_.Columns.Add(c);
                 rootTable_.Columns.Add(new GridEXColumn(c));
             }
+            retrieving_ = false;
             applyColumnAutoResize();
         }
 
