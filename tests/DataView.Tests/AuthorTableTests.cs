@@ -79,6 +79,7 @@ namespace DataView.Tests
             smith.name.entityNamePart[0].text = "Jack";
             table.cacheEdit(smith);
             table.cacheStatusChange("pbrown", 1);
+            table.cacheDelete(profile(table, "mjones"));
 
             table.discardChanges(smith);
             Assert.False(table.isModified(smith));
@@ -87,6 +88,8 @@ namespace DataView.Tests
             table.discardChanges();
             Assert.False(table.hasUpdates());
             Assert.Equal("Disabled", (string)table.Rows.Find(ObjectIdTools.toString(new ObjectId(TestStore.PBROWN, "Author")))[AuthorTable.STATUS]);
+            foreach (System.Data.DataRow row in table.Rows)
+                Assert.False((bool)row[AuthorTable.MODIFIED] || (bool)row[AuthorTable.DELETED]);
             Assert.Equal(before, File.ReadAllText(store));
         }
 
@@ -166,6 +169,26 @@ namespace DataView.Tests
                 Assert.Equal(TestStore.MJONES, last[0].root);
                 Assert.Equal("Author", last[0].extension);
                 Assert.Equal(new object[] { "mjones" }, view.GetSelectedValues(AuthorTable.ID));
+            }
+        }
+
+        [Fact]
+        public void ChoosingAServiceWithOneAuthorSelectsIt()
+        {
+            string store = TestStore.Write(2420);
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            doc.Load(store);
+            foreach (System.Xml.XmlNode n in doc.SelectNodes("//node[@externalId='mjones' or @externalId='pbrown']"))
+                n.ParentNode.RemoveChild(n);
+            doc.Save(store);
+            AuthorTableView view = new AuthorTableView();
+            using (TestStore.Host(view))
+            {
+                List<ObjectId[]> raised = new List<ObjectId[]>();
+                view.AuthorSelected += delegate(object s, AuthorTableViewEventArgs e) { raised.Add(e.OIDs); };
+                view.DataSource = new AuthorTable(TestStore.Service);
+                Application.DoEvents();
+                Assert.Equal(TestStore.JSMITH, raised[raised.Count - 1][0].root);
             }
         }
 

@@ -55,6 +55,7 @@ namespace DataView.Tests
                 OIdNode facility = child(tree.treeView1.Nodes[0], TestStore.FACILITY);
                 Assert.Equal("Main [MAIN]", facility.Text);
                 OIdNode dept = child(facility, TestStore.DEPT);
+                Assert.Equal("Radiology [RAD]", dept.Text);
                 Assert.True(dept.ChildrenInitialized);
                 Assert.Equal(3, dept.Nodes.Count);
             }
