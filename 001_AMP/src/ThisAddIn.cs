@@ -12,8 +12,10 @@ namespace AMP
 {
     /// <summary>
     /// The add-in. When Word loads it, it installs the AMP schema, loads the template libraries,
-    /// creates the task panes and hands Word's selection and document changes to them. The other
-    /// parts of this class (ThisAddIn.*.cs) add the panes whose classes come with later work.
+    /// creates the task panes and hands Word's selection and document changes to them. Beside
+    /// VSTO's generated part (ThisAddIn.Designer.cs), the other parts of this class add the Library
+    /// pane (ThisAddIn.Library.cs) and the Errors pane with its error checker (ThisAddIn.Errors.cs)
+    /// through the partial methods below.
     /// </summary>
     public sealed partial class ThisAddIn
     {

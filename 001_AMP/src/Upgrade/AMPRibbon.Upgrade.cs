@@ -8,7 +8,8 @@ using Word = Microsoft.Office.Interop.Word;
 namespace AMP.Ribbons
 {
     // The AMP1 upgrade in the ribbon: the button upgrades the active document, and a document of the
-    // old version is offered the upgrade when Word opens it.
+    // old version is offered the upgrade when Word opens it; an AMP2 document of an older version
+    // is updated when Word opens it.
     public partial class AMPRibbon
     {
         partial void joinUpgrade()
@@ -36,6 +37,18 @@ namespace AMP.Ribbons
             if (Amp1ToAmp2.isAmp1Document(doc))
             {
                 upgradeDocument(doc);
+            }
+            else
+            {
+                // An AMP element of an older version (e.g. a pre-1.3 paraSpacing) is brought up to
+                // the schema's version.
+                Version version;
+                Word.XMLNode amp = WordTools.getAMPNode();
+                if (amp != null && Version.TryParse(WordTools.GetAttribute(amp, WordTools.ATTR_VERSION, ""), out version)
+                    && version < new Version(WordTools.AmpXsdVersion))
+                {
+                    WordTools.updateAMPVersion();
+                }
             }
         }
 

@@ -348,7 +348,7 @@ namespace AMP.TaskPanel.Error
                                         }
 
                                         // Make sure we know about this code. 
-                                        if (WrittenFormCache.getDisplayCodeTitle("LOCAL", filter, false) == "[" + filter + "]")
+                                        if (WrittenFormCache.getDisplayCodeTitle("LOCAL", filter, false) == "????")
                                         {
                                             warningCount++;
                                             String msg = "The code for the filter (" + filter + ") couldn't be found in the list of known codes.";
@@ -519,7 +519,7 @@ namespace AMP.TaskPanel.Error
                                     }
 
                                     // Make sure we know about this code. 
-                                    if (WrittenFormCache.getDisplayCodeTitle("LOCAL", childSecFilter, false) == "[" + childSecFilter + "]")
+                                    if (WrittenFormCache.getDisplayCodeTitle("LOCAL", childSecFilter, false) == "????")
                                     {
                                         warningCount++;
                                         String msg = "The code for the filter (" + childSecFilter + ") couldn't be found in the list of known codes.";

@@ -68,9 +68,10 @@ namespace AMP.TaskPanel.Config.Elements
             String format = WordTools.GetAttribute(node_, WordTools.ATTR_DATEFORMAT, "");
 
             // A format missing from the shared list is added first so it can be shown. The index
-            // is looked up again because the reload changed the list.
+            // is looked up again because the reload changed the list. An element without a format
+            // adds nothing and shows no entry.
             int index = WordTools.getDateTools().getIndexForFormatString(format);
-            if (index == -1)
+            if (index == -1 && format != "")
             {
                 WordTools.getDateTools().addDate(format);
                 loadFormats();

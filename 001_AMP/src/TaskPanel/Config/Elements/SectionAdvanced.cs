@@ -321,15 +321,15 @@ namespace AMP.TaskPanel.Config.Elements
             }
 
             // set all the spacing defaults to '-'
-            paraParaBox.SelectedItem = WordTools.GetAttribute(sectionNode_, WordTools.ATTR_PARA_PARA_SPACING, "-");
-            paraListBox.SelectedItem = WordTools.GetAttribute(sectionNode_, WordTools.ATTR_PARA_LIST_SPACING, "-");
-            paraTableBox.SelectedItem = WordTools.GetAttribute(sectionNode_, WordTools.ATTR_PARA_TABLE_SPACING, "-");
-            listParaBox.SelectedItem = WordTools.GetAttribute(sectionNode_, WordTools.ATTR_LIST_PARA_SPACING, "-");
-            listListBox.SelectedItem = WordTools.GetAttribute(sectionNode_, WordTools.ATTR_LIST_LIST_SPACING, "-");
-            listTableBox.SelectedItem = WordTools.GetAttribute(sectionNode_, WordTools.ATTR_LIST_TABLE_SPACING, "-");
-            tableParaBox.SelectedItem = WordTools.GetAttribute(sectionNode_, WordTools.ATTR_TABLE_PARA_SPACING, "-");
-            tableListBox.SelectedItem = WordTools.GetAttribute(sectionNode_, WordTools.ATTR_TABLE_LIST_SPACING, "-");
-            tableTableBox.SelectedItem = WordTools.GetAttribute(sectionNode_, WordTools.ATTR_TABLE_TABLE_SPACING, "-");
+            paraParaBox.SelectedItem = shownSpacing(WordTools.GetAttribute(sectionNode_, WordTools.ATTR_PARA_PARA_SPACING, "-"));
+            paraListBox.SelectedItem = shownSpacing(WordTools.GetAttribute(sectionNode_, WordTools.ATTR_PARA_LIST_SPACING, "-"));
+            paraTableBox.SelectedItem = shownSpacing(WordTools.GetAttribute(sectionNode_, WordTools.ATTR_PARA_TABLE_SPACING, "-"));
+            listParaBox.SelectedItem = shownSpacing(WordTools.GetAttribute(sectionNode_, WordTools.ATTR_LIST_PARA_SPACING, "-"));
+            listListBox.SelectedItem = shownSpacing(WordTools.GetAttribute(sectionNode_, WordTools.ATTR_LIST_LIST_SPACING, "-"));
+            listTableBox.SelectedItem = shownSpacing(WordTools.GetAttribute(sectionNode_, WordTools.ATTR_LIST_TABLE_SPACING, "-"));
+            tableParaBox.SelectedItem = shownSpacing(WordTools.GetAttribute(sectionNode_, WordTools.ATTR_TABLE_PARA_SPACING, "-"));
+            tableListBox.SelectedItem = shownSpacing(WordTools.GetAttribute(sectionNode_, WordTools.ATTR_TABLE_LIST_SPACING, "-"));
+            tableTableBox.SelectedItem = shownSpacing(WordTools.GetAttribute(sectionNode_, WordTools.ATTR_TABLE_TABLE_SPACING, "-"));
             {
                 string t = WordTools.GetAttribute(sectionNode_, WordTools.ATTR_ITEM_SPACING, "-");
                 // The item-spacing list only holds "-" and "1" to "9", so a stored "0" would match
@@ -340,6 +340,15 @@ namespace AMP.TaskPanel.Config.Elements
                 }
                 itemSpacingNumBox.SelectedItem = t;
             }
+        }
+
+        /// <summary>
+        /// The spacing lists hold "-" and "1" to "9"; a stored "0" (written by the pre-1.3 upgrade)
+        /// is shown as "1", as in the item-spacing box, so that an entry stays selected.
+        /// </summary>
+        private static string shownSpacing(string spacing)
+        {
+            return spacing == "0" ? "1" : spacing;
         }
 
         private void useGlobalSettingsBox_CheckedChanged(object sender, EventArgs e)
