@@ -224,16 +224,24 @@ namespace AMP.Tests
         }
 
         [Fact]
-        public void CustomPropertyGroupAndPropertyAreWritten()
+        public void CustomPropertyGroupPropertyTypeAndFormatAreWrittenAsTheSchemaDeclares()
         {
             open(F("CustomProperty", "Property", "group", "", "property", ""));
             ADTConfig panel = Assert.IsType<ADTConfig>(select("CustomProperty"));
 
             control<TextBox>(panel, "groupNameBox").Text = "visit";
             control<TextBox>(panel, "propertyBox").Text = " room ";
+            control<RadioButton>(panel, "numberButton").Checked = true;
+            control<TextBox>(panel, "numberFormatBox").Text = "0.00";
 
             Assert.Equal("visit", attr("CustomProperty", "group"));
             Assert.Equal("room", attr("CustomProperty", "property"));
+            Assert.Equal("numeric", attr("CustomProperty", "type"));
+            // The schema declares what the panel writes; the element has no date format, so the
+            // shared date list got no empty one.
+            WordTools.AddSchema();
+            Assert.Equal(0, doc_.XMLSchemaViolations.Count);
+            Assert.DoesNotContain("", WordTools.getDateTools().FormatStrings.Cast<string>());
         }
 
         [Fact]

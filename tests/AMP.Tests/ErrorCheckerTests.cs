@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using AMP.DocumentModel;
 using AMP.TaskPanel.Error;
+using SyteLio.ServerAccess;
 using Xunit;
 using Word = Microsoft.Office.Interop.Word;
 
@@ -177,7 +179,8 @@ namespace AMP.Tests
             ErrorThread checker = check();
 
             Assert.Equal(0, checker.ErrorCount);
-            Assert.Equal(new[] { "The filter (11348-0) is not allowed based on the Document Model (Visit note) you selected." }, rows());
+            Assert.Equal(new[] { "The filter (11348-0) is not allowed based on the Document Model (Visit note) you selected." },
+                rows().Where(m => m.StartsWith("The filter (")));
         }
 
         [Fact]
@@ -242,7 +245,7 @@ namespace AMP.Tests
             // Opening the document asked for a check.
             waitFor(() => host_.AddIn.ErrorPane.Visible && label().StartsWith("Found "));
             List<string> messages = rows();
-            Assert.Equal("Found 4 errors and 5 potential problems", label());
+            Assert.Equal("Found 4 errors and 8 potential problems", label());
             Assert.Contains("No subelements defined for Name", messages);
             Assert.Contains(messages, m => m.StartsWith("If there is no title and body is not defined"));
             Assert.Contains("Found duplicate section filter (history)", messages);
@@ -264,6 +267,23 @@ namespace AMP.Tests
             }
             host_.AddIn.runErrorChecker();
             waitFor(() => !host_.AddIn.ErrorPane.Visible);
+        }
+
+        [Fact]
+        public void CodesMissingFromTheVocabularyAreWarned()
+        {
+            // Logged in, with the section vocabulary loaded as the Section panel loads it.
+            ConfigPanels.LogIn();
+            WrittenFormCache.loadData("LOCAL", ServerAccessConfigDialog.getSingleton().Customer);
+            open(Section("") + Section("", "filter", "10164-2", "filterIsCode", "true")
+                + Section(E("SubSection", E("TitleFormat", P("Sub")), "filter", "99999-8", "filterIsCode", "true"),
+                    "filter", "99999-9", "filterIsCode", "true"));
+            waitFor(() => host_.AddIn.ErrorPane.Visible && label().StartsWith("Found "));
+
+            List<string> messages = rows();
+            Assert.Contains("The code for the filter (99999-9) couldn't be found in the list of known codes.", messages);
+            Assert.Contains("The code for the filter (99999-8) couldn't be found in the list of known codes.", messages);
+            Assert.DoesNotContain(messages, m => m.Contains("(10164-2) couldn't"));
         }
     }
 }

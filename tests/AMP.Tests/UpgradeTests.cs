@@ -118,6 +118,39 @@ namespace AMP.Tests
         }
 
         [Fact]
+        public void OpeningAVersion1_2DocumentConvertsItsSpacings()
+        {
+            using (AddInHost host = new AddInHost())
+            {
+                host.AddIn.Start(host.Word);
+                Word.Document doc = host.Open(AddInHost.DocumentWithBody(AddInHost.AmpElement("AMP",
+                    AddInHost.AmpElement("Section", AddInHost.AmpElement("TitleFormat", "<w:p><w:r><w:t>Plan</w:t></w:r></w:p>"), "paraSpacing", "0")
+                    + AddInHost.AmpElement("Section", "<w:p><w:r><w:t>History</w:t></w:r></w:p>", "paraSpacing", "3"),
+                    "version", "1.2")));
+
+                XmlDocument xml = xmlOf(doc);
+                XmlNode amp = xml.SelectSingleNode("//" + element("AMP"), ns(xml));
+                XmlNodeList sections = amp.SelectNodes(element("Section"), ns(xml));
+                Assert.Equal(new[] { "0", "3" }, new[] { attr(sections[0], "paragraphParagraphSpacing"), attr(sections[1], "paragraphParagraphSpacing") });
+                Assert.Equal("2", attr(amp, "tableTableSpacing"));
+                Assert.Equal(WordTools.AmpXsdVersion, attr(amp, "version"));
+
+                // The Section panel's Advanced dialog takes the "0" and closes with OK.
+                try
+                {
+                    AMP.TaskPanel.Config.Elements.SectionConfig config = ConfigPanels.Select<AMP.TaskPanel.Config.Elements.SectionConfig>(host, ConfigPanels.Node(doc, "TitleFormat"));
+                    ConfigPanels.AnswerDialog(f => ConfigPanels.Click(ConfigPanels.Find<Button>(f, "okButton")),
+                        () => ConfigPanels.Click(ConfigPanels.Find<Button>(config, "plainTextButton")));
+                    Assert.Equal("1", ConfigPanels.Attr(doc, "Section", "paragraphParagraphSpacing"));
+                }
+                finally
+                {
+                    host.Word.Visible = false;
+                }
+            }
+        }
+
+        [Fact]
         public void DecliningTheUpgradeLeavesTheDocumentAsItWas()
         {
             using (AddInHost host = new AddInHost())
