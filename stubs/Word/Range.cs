@@ -190,8 +190,17 @@ namespace Microsoft.Office.Interop.Word
             }
         }
 
-        /// <summary>The innermost AMP element that holds the whole range.</summary>
-        public XMLNode XMLParentNode { get { return XMLNodes.ParentOf(story, start, end, Anchor); } }
+        /// <summary>The innermost AMP element that holds the whole range; just past an element's
+        /// end (after MoveEnd stepped over it), the element around that one.</summary>
+        public XMLNode XMLParentNode
+        {
+            get
+            {
+                XmlElement after = StepOutTarget();
+                if (after != null) return story.Doc.NodeFor(after).ParentNode;
+                return XMLNodes.ParentOf(story, start, end, Anchor);
+            }
+        }
 
         /// <summary>Replaces the range with the content of flat-OPC WordML (or a w:document); the
         /// range then covers what was inserted.</summary>

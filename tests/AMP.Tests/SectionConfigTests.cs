@@ -421,16 +421,36 @@ namespace AMP.Tests
             Assert.Equal("HISTORY", edit.Text);
         }
 
-        [Fact]
-        public void SubSectionsAsParagraphsReachEverySubSectionAndGateTheSameLineOption()
+        /// <summary>Starts the add-in and opens the template with a SubSection at the Section's end.</summary>
+        static Word.Document OpenWithSubSection(AddInHost host)
         {
-            AddInHost host = host_;
             host.AddIn.Start(host.Word);
             string sub = "<w:customXml w:uri=\"" + WordTools.AMP_NAMESPACE + "\" w:element=\"SubSection\">"
                 + "<w:customXml w:uri=\"" + WordTools.AMP_NAMESPACE + "\" w:element=\"TitleFormat\"><w:p><w:r><w:t>Sub</w:t></w:r></w:p></w:customXml></w:customXml>";
             string template = File.ReadAllText(ConfigPanels.Data("config-template.xml"));
             int end = template.IndexOf("<w:p><w:r><w:t xml:space=\"preserve\">End.</w:t>");
-            Word.Document doc = host.Open(template.Substring(0, end - "</w:customXml>".Length) + sub + template.Substring(end - "</w:customXml>".Length));
+            return host.Open(template.Substring(0, end - "</w:customXml>".Length) + sub + template.Substring(end - "</w:customXml>".Length));
+        }
+
+        [Fact]
+        public void TableFormatAddedInASectionWithASubSectionLeavesThePanelOnTheSection()
+        {
+            AddInHost host = host_;
+            Word.Document doc = OpenWithSubSection(host);
+            SectionConfig config = panel(host, doc);
+
+            ConfigPanels.Click(ConfigPanels.Find<TableConfig>(config, "tableConfig1"), "expandableGroupBox1");
+            Application.DoEvents();
+
+            Assert.Equal("TitleFormat BodyFormat TableFormat SubSection", ConfigPanels.Children(doc, "Section"));
+            Assert.Equal("Section", config.Node.BaseName);
+        }
+
+        [Fact]
+        public void SubSectionsAsParagraphsReachEverySubSectionAndGateTheSameLineOption()
+        {
+            AddInHost host = host_;
+            Word.Document doc = OpenWithSubSection(host);
             SectionConfig config = panel(host, doc);
             CheckBox asParagraph = ConfigPanels.Find<CheckBox>(config, "subSectionAsParagraphBox");
             CheckBox sameLine = ConfigPanels.Find<CheckBox>(config, "subSameLineBox");
