@@ -158,16 +158,36 @@ namespace Microsoft.Office.Interop.Word
             return o != null && o != Type.Missing && !(o is System.Reflection.Missing);
         }
 
+        /// <summary>Saves the document; one never saved asks for a file name (Save As), and a
+        /// cancelled Save As makes Save fail, as Word's does.</summary>
         public void Save()
         {
-            if (app_ != null && app_.RaiseBeforeSave(this, false)) return;
             if (fullName_ == null)
             {
-                fullName_ = System.IO.Path.Combine(Environment.CurrentDirectory, name_ + ".docx");
-                name_ = System.IO.Path.GetFileName(fullName_);
+                object name = AskFileName();
+                if (name == null) throw new System.Runtime.InteropServices.COMException("Command failed", unchecked((int)0x800A1066));
+                object missing = Type.Missing;
+                SaveAs(ref name, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing,
+                    ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
+                return;
             }
+            if (app_ != null && app_.RaiseBeforeSave(this, false)) return;
             OfficeConverter.Save(Package, fullName_, null);
             Saved = true;
+        }
+
+        /// <summary>Word's Save As dialog, shown modally over the window; null when cancelled.</summary>
+        string AskFileName()
+        {
+            using (System.Windows.Forms.SaveFileDialog dialog = new System.Windows.Forms.SaveFileDialog())
+            {
+                dialog.Title = "Save As";
+                dialog.Filter = "Word Document (*.docx)|*.docx|Word XML Document (*.xml)|*.xml";
+                dialog.DefaultExt = "docx";
+                dialog.FileName = name_ + ".docx";
+                System.Windows.Forms.IWin32Window owner = app_ == null ? null : app_.FormIfCreated;
+                return dialog.ShowDialog(owner) == System.Windows.Forms.DialogResult.OK ? dialog.FileName : null;
+            }
         }
 
         /// <summary>Saves under a new name and format. Of the arguments only FileName and

@@ -1,7 +1,8 @@
 // Part of the Word stand-in (Microsoft.Office.Interop.Word): the plain window that stands in for
 // Word's. It shows the active document's main text; moving the cursor there moves the document's
 // Selection (and so raises WindowSelectionChange). Tool bars (the ribbon) dock above the text and
-// task panes beside it; see the hook on Application.
+// task panes beside it, in a column that scrolls; see the hook on Application. Above them are Word's
+// Save (also Ctrl+S), its Window menu (activates an open document) and Close (the active document).
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -14,6 +15,7 @@ namespace Microsoft.Office.Interop.Word
         private readonly RichTextBox text_;
         private readonly Panel toolBars_;
         private readonly Panel panes_;
+        private readonly Panel column_;   // the task panes, one under the other, in the scrolling panes_
         private Document doc_;
         private bool updating_;
 
@@ -33,15 +35,83 @@ namespace Microsoft.Office.Interop.Word
             panes_ = new Panel();
             panes_.Dock = DockStyle.Right;
             panes_.Width = 0;
+            panes_.AutoScroll = true;
+            panes_.Resize += (s, e) => UpdatePanes();
+            column_ = new Panel();
+            panes_.Controls.Add(column_);
 
             toolBars_ = new Panel();
             toolBars_.Dock = DockStyle.Top;
             toolBars_.Height = 0;
             toolBars_.AutoSize = true;
 
+            // Word's Save, its Window menu (the open documents; the active one checked) and Close.
+            ToolStrip commands = new ToolStrip();
+            commands.Dock = DockStyle.Top;
+            commands.Items.Add("Save (Ctrl+S)", null, (s, e) => SaveActive());
+            ToolStripDropDownButton window = new ToolStripDropDownButton("Window");
+            window.DropDownOpening += (s, e) =>
+            {
+                window.DropDownItems.Clear();
+                foreach (Document d in app_.Documents)
+                {
+                    Document doc = d;
+                    ToolStripMenuItem item = new ToolStripMenuItem(d.Name, null, (s2, e2) => doc.Activate());
+                    item.Checked = d == app_.ActiveDocument;
+                    window.DropDownItems.Add(item);
+                }
+            };
+            commands.Items.Add(window);
+            commands.Items.Add("Close", null, (s, e) => CloseActive());
+
             Controls.Add(text_);
             Controls.Add(panes_);
             Controls.Add(toolBars_);
+            Controls.Add(commands);
+        }
+
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            if (keyData == (Keys.Control | Keys.S))
+            {
+                SaveActive();
+                return true;
+            }
+            return base.ProcessCmdKey(ref msg, keyData);
+        }
+
+        /// <summary>Saves the active document; a cancelled Save As saves nothing.</summary>
+        bool SaveActive()
+        {
+            Document d = app_.ActiveDocument;
+            if (d == null) return false;
+            try
+            {
+                d.Save();
+                return true;
+            }
+            catch (Exception e)
+            {
+                // A cancelled Save As (Word's "Command failed") needs no message.
+                System.Runtime.InteropServices.COMException com = e as System.Runtime.InteropServices.COMException;
+                if (com == null || com.ErrorCode != unchecked((int)0x800A1066)) MessageBox.Show(this, e.Message, app_.Name);
+            }
+            return false;
+        }
+
+        /// <summary>Closes the active document, asking first, as Word does, whether to save its changes.</summary>
+        void CloseActive()
+        {
+            Document d = app_.ActiveDocument;
+            if (d == null) return;
+            if (!d.Saved)
+            {
+                DialogResult answer = MessageBox.Show(this, "Do you want to save the changes to " + d.Name + "?", app_.Name,
+                    MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);
+                if (answer == DialogResult.Cancel || answer == DialogResult.Yes && !SaveActive()) return;
+            }
+            object doNotSave = false, missing = Type.Missing;
+            d.Close(ref doNotSave, ref missing, ref missing);
         }
 
         public void FocusText()
@@ -128,26 +198,30 @@ namespace Microsoft.Office.Interop.Word
             container.Controls.Add(caption);
             container.VisibleChanged += (s, e) => UpdatePanes();
             container.SizeChanged += (s, e) => UpdatePanes();
-            panes_.Controls.Add(container);
+            column_.Controls.Add(container);
             UpdatePanes();
             return container;
         }
 
         public void RemoveTaskPane(Control container)
         {
-            panes_.Controls.Remove(container);
+            column_.Controls.Remove(container);
             UpdatePanes();
         }
 
         /// <summary>Opens the pane column while a pane in it is visible, as wide as the widest
-        /// (at least 200 pixels).</summary>
+        /// (at least 200 pixels); the column scrolls when its panes are taller than the window.</summary>
         void UpdatePanes()
         {
-            int width = 0;
+            int width = 0, height = 0;
             bool any = false;
-            foreach (Control c in panes_.Controls)
-                if (c.Visible || !Visible) { any = true; width = Math.Max(width, c.Width); }
-            panes_.Width = any ? Math.Max(width, 200) : 0;
+            foreach (Control c in column_.Controls)
+                if (c.Visible || !Visible) { any = true; width = Math.Max(width, c.Width); height += c.Height; }
+            int bar = height > panes_.Height ? SystemInformation.VerticalScrollBarWidth : 0;
+            panes_.Width = any ? Math.Max(width, 200) + bar : 0;
+            // A pane shown or hidden: the column starts again at its top.
+            if (height != column_.Height) panes_.AutoScrollPosition = Point.Empty;
+            column_.Size = new Size(panes_.Width - bar, height);
         }
 
         public void AddToolBar(Control bar)

@@ -117,6 +117,24 @@ namespace AMP.Tests
         }
 
         [Fact]
+        public void CompileOfANeverSavedDocumentStopsWhenSaveAsIsCancelled()
+        {
+            using (new LoginState())
+            using (AddInHost host = new AddInHost())
+            {
+                Start(host);
+                object template = Data("amp-sample.wordml.xml"), missing = Type.Missing;
+                Word.Document doc = host.Word.Documents.Add(ref template, ref missing, ref missing, ref missing);
+
+                // The one dialog is Word's Save As, cancelled.
+                Assert.Equal(new string[] { "message" }, AnswerDialogs(delegate { host.Ribbon.compileButton.PerformClick(); }).ToArray());
+
+                Assert.Equal("", doc.Path);
+                Assert.False(File.Exists(doc.FullName + ".AmpTemplate"));
+            }
+        }
+
+        [Fact]
         public void PreviewAsksForTheCdaOnlyWhenToldAndNumbersItsFiles()
         {
             using (new LoginState())
@@ -129,7 +147,10 @@ namespace AMP.Tests
                 string preview = Path.Combine(WordTools.GetPreviewDir(), doc.Name + "_preview");
 
                 List<string> asked = AnswerDialogs(delegate { host.Ribbon.previewOtherButton.PerformClick(); });
+                // The preview is active and has no AMP element; the template, active again, compiles and previews.
+                Assert.False(host.Ribbon.compileButton.Enabled);
                 doc.Activate();
+                Assert.True(host.Ribbon.compileButton.Enabled && host.Ribbon.previewButton.Enabled);
                 List<string> reused = AnswerDialogs(delegate { host.Ribbon.previewButton.PerformClick(); });
 
                 // (A message box here would be the error checker's, which runs on the opened preview.)
