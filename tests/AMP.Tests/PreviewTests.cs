@@ -72,7 +72,7 @@ namespace AMP.Tests
                     if (!open.ContainsKey(f))
                     {
                         open[f] = 0;
-                        answered.Add(f is CDASelectorDlg ? "CDA selector" : "message");
+                        answered.Add(f is CDASelectorDlg ? "CDA selector" : f.Text);
                     }
                     if (++open[f] > 20)
                         f.DialogResult = DialogResult.Cancel;
@@ -126,8 +126,9 @@ namespace AMP.Tests
                 object template = Data("amp-sample.wordml.xml"), missing = Type.Missing;
                 Word.Document doc = host.Word.Documents.Add(ref template, ref missing, ref missing, ref missing);
 
-                // The one dialog is Word's Save As, cancelled.
-                Assert.Equal(new string[] { "message" }, AnswerDialogs(delegate { host.Ribbon.compileButton.PerformClick(); }).ToArray());
+                // Word's Save As, cancelled. (Mono's file dialog, cancelled while it lists its
+                // folder, may add a box of its own.)
+                Assert.Contains("Save As", AnswerDialogs(delegate { host.Ribbon.compileButton.PerformClick(); }));
 
                 Assert.Equal("", doc.Path);
                 Assert.False(File.Exists(doc.FullName + ".AmpTemplate"));
@@ -179,7 +180,8 @@ namespace AMP.Tests
 
                 List<string> dialogs = AnswerDialogs(delegate { host.Ribbon.previewOtherButton.PerformClick(); });
 
-                Assert.Equal(new string[] { "CDA selector", "message" }, dialogs.GetRange(0, 2).ToArray());
+                // The rendering error's message box has no title.
+                Assert.Equal(new string[] { "CDA selector", "" }, dialogs.GetRange(0, 2).ToArray());
                 Assert.Equal("", File.ReadAllText(preview + ".xml"));
                 Assert.Contains("this is not a clinical document", File.ReadAllText(preview + ".AmpBugReport"));
                 Assert.Same(doc, host.Word.ActiveDocument);
