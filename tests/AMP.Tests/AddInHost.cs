@@ -67,6 +67,12 @@ namespace AMP.Tests
             }
         }
 
+        /// <summary>A file of the test data, copied beside the tests.</summary>
+        public static string Data(string name)
+        {
+            return Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TestData"), name);
+        }
+
         /// <summary>An AMP element in Word's custom-XML form; attrs are name, value pairs.</summary>
         public static string AmpElement(string name, string content, params string[] attrs)
         {

@@ -16,11 +16,6 @@ namespace AMP.Tests
     [Collection("AddIn")]
     public class PreviewTests
     {
-        private static string Data(string name)
-        {
-            return Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TestData"), name);
-        }
-
         /// <summary>
         /// Starts the add-in, logs in (a store older than 2420, so nothing is downloaded) and
         /// opens the AMP sample, saved as a file.
@@ -33,7 +28,7 @@ namespace AMP.Tests
                 + "<node oid=\"2.16.840.1.113883.3.21.1\" type=\"MtsoCustomer\" description=\"Sample Clinic\"/></catalog></store>");
             ServerAccessConfigDialog.AnswerOkWithoutShowing = true;
             ServerAccessConfigDialog.getSingleton().Server = store;
-            return host.Open(File.ReadAllText(Data("amp-sample.wordml.xml")));
+            return host.Open(File.ReadAllText(AddInHost.Data("amp-sample.wordml.xml")));
         }
 
         /// <summary>
@@ -107,7 +102,7 @@ namespace AMP.Tests
 
                 Assert.Contains("Word Version    = 12.0", WordTools.GetVariable(WordTools.WORDVAR_INFO, ""));
                 byte[] rendered = new EvnoRexPublish.EvnoRexPublish().Render(
-                    File.ReadAllBytes(Data("cda-sample.xml")), File.ReadAllBytes(doc.FullName + ".AmpTemplate"), null);
+                    File.ReadAllBytes(AddInHost.Data("cda-sample.xml")), File.ReadAllBytes(doc.FullName + ".AmpTemplate"), null);
                 string wordML = Encoding.UTF8.GetString(rendered);
                 Assert.Contains(">Consultation Note<", wordML);
                 Assert.Contains(">John<", wordML);
@@ -123,7 +118,7 @@ namespace AMP.Tests
             using (AddInHost host = new AddInHost())
             {
                 Start(host);
-                object template = Data("amp-sample.wordml.xml"), missing = Type.Missing;
+                object template = AddInHost.Data("amp-sample.wordml.xml"), missing = Type.Missing;
                 Word.Document doc = host.Word.Documents.Add(ref template, ref missing, ref missing, ref missing);
 
                 // Word's Save As, cancelled. (Mono's file dialog, cancelled while it lists its
@@ -143,7 +138,7 @@ namespace AMP.Tests
             {
                 Word.Document doc = Start(host);
                 string cda = Path.Combine(host.Dir, "consult.xml");
-                File.Copy(Data("cda-sample.xml"), cda);
+                File.Copy(AddInHost.Data("cda-sample.xml"), cda);
                 CdaLibraryHolds("Consultation", cda);
                 string preview = Path.Combine(WordTools.GetPreviewDir(), doc.Name + "_preview");
 
@@ -202,7 +197,7 @@ namespace AMP.Tests
             using (AddInHost host = new AddInHost())
             {
                 string cda = Path.Combine(host.Dir, "consult.xml");
-                File.Copy(Data("cda-sample.xml"), cda);
+                File.Copy(AddInHost.Data("cda-sample.xml"), cda);
                 CdaLibraryHolds("Consultation", cda);
                 using (CDASelectorDlg dlg = new CDASelectorDlg())
                 {

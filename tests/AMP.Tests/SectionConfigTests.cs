@@ -21,16 +21,11 @@ namespace AMP.Tests
     {
         const string W = "http://schemas.openxmlformats.org/wordprocessingml/2006/main";
 
-        public static string Data(string name)
-        {
-            return Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TestData"), name);
-        }
-
         /// <summary>Starts the add-in and opens the template with an Author, a RelatedEntity and a Section.</summary>
         public static Word.Document Open(AddInHost host)
         {
             host.AddIn.Start(host.Word);
-            return host.Open(File.ReadAllText(Data("config-template.xml")));
+            return host.Open(File.ReadAllText(AddInHost.Data("config-template.xml")));
         }
 
         /// <summary>
@@ -126,7 +121,7 @@ namespace AMP.Tests
         public static void LogIn()
         {
             ServerAccessConfigDialog login = ServerAccessConfigDialog.getSingleton();
-            login.Server = Data("config-store.xml");
+            login.Server = AddInHost.Data("config-store.xml");
             Assert.True(login.Connect(), login.LastError);
             ServerAccessConfigDialog.AnswerOkWithoutShowing = true;
             Assert.True(WordTools.DoConnect(false));
@@ -190,7 +185,7 @@ namespace AMP.Tests
 
         public static string Cda()
         {
-            return File.ReadAllText(Data("config-cda.xml"));
+            return File.ReadAllText(AddInHost.Data("config-cda.xml"));
         }
     }
 
@@ -427,7 +422,7 @@ namespace AMP.Tests
             host.AddIn.Start(host.Word);
             string sub = "<w:customXml w:uri=\"" + WordTools.AMP_NAMESPACE + "\" w:element=\"SubSection\">"
                 + "<w:customXml w:uri=\"" + WordTools.AMP_NAMESPACE + "\" w:element=\"TitleFormat\"><w:p><w:r><w:t>Sub</w:t></w:r></w:p></w:customXml></w:customXml>";
-            string template = File.ReadAllText(ConfigPanels.Data("config-template.xml"));
+            string template = File.ReadAllText(AddInHost.Data("config-template.xml"));
             int end = template.IndexOf("<w:p><w:r><w:t xml:space=\"preserve\">End.</w:t>");
             return host.Open(template.Substring(0, end - "</w:customXml>".Length) + sub + template.Substring(end - "</w:customXml>".Length));
         }

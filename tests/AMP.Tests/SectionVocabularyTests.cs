@@ -64,7 +64,7 @@ namespace AMP.Tests
         private static void OpenDocument(AddInHost host)
         {
             WordTools.WordApp = host.Word;
-            host.Open(File.ReadAllText(Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TestData"), "amp-sample.wordml.xml")));
+            host.Open(File.ReadAllText(AddInHost.Data("amp-sample.wordml.xml")));
         }
 
         private static T Find<T>(Control parent, string name) where T : Control

@@ -68,7 +68,7 @@ namespace AMP.Tests
             using (AddInHost host = new AddInHost())
             {
                 host.AddIn.Start(host.Word);
-                Word.Document doc = host.Open(File.ReadAllText(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "TestData", "amp-sample.wordml.xml")));
+                Word.Document doc = host.Open(File.ReadAllText(AddInHost.Data("amp-sample.wordml.xml")));
                 string before = doc.WordOpenXML;
                 Assert.False(host.Ribbon.tagButton.Enabled);
 

@@ -20,7 +20,7 @@ namespace AMP.Tests
 
         private static string sample()
         {
-            return File.ReadAllText(Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TestData"), "amp1-sample.xml"));
+            return File.ReadAllText(AddInHost.Data("amp1-sample.xml"));
         }
 
         /// <summary>Opens the WordML with every question answered by 'answer'.</summary>
