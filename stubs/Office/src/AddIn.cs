@@ -6,7 +6,6 @@
 // Application.AddToolBar) and get Load.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Office.Tools.Ribbon;
 
@@ -130,23 +129,10 @@ namespace Microsoft.Office.Tools
             }
         }
 
-        /// <summary>
-        /// The add-in's ribbons: by default one of each non-abstract OfficeRibbon class in the
-        /// add-in's assembly that has a constructor without parameters.
-        /// </summary>
+        /// <summary>The add-in's ribbons; the add-in's generated code overrides this.</summary>
         protected virtual OfficeRibbon[] CreateRibbonObjects()
         {
-            List<OfficeRibbon> ribbons = new List<OfficeRibbon>();
-            foreach (Type type in GetType().Assembly.GetTypes())
-            {
-                if (type.IsAbstract || !typeof(OfficeRibbon).IsAssignableFrom(type)
-                    || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
-                {
-                    continue;
-                }
-                ribbons.Add((OfficeRibbon)Activator.CreateInstance(type, true));
-            }
-            return ribbons.ToArray();
+            return new OfficeRibbon[0];
         }
 
         public void Dispose()
