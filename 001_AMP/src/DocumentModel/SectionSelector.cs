@@ -703,9 +703,7 @@ namespace AMP.DocumentModel
 		}
 
 		private void clearAllButton_Click(object sender, System.EventArgs e) {
-			foreach(int i in new ArrayList(checkedListBox1.CheckedIndices)) {
-					checkedListBox1.SetItemChecked(i, false);
-				}
+			ClearChecked();
 		}
 
 		private void selectAllButton_Click(object sender, System.EventArgs e) {

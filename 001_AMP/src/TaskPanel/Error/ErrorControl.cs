@@ -33,11 +33,7 @@ namespace AMP.TaskPanel.Error
         /// </summary>
         public void updateForUserCancel()
         {
-            runOnUIThread(delegate
-            {
-                errorLabel.Text = UPDATING;
-                errorLabel.Refresh();
-            });
+            setErrorLable(UPDATING);
         }
 
         public void setErrorLable(string text)

@@ -64,18 +64,17 @@ namespace AMP.TaskPanel.Config.Elements
             loading_ = true;
 
             this.node_ = node;
-            loadFormats(); // the shared list may have changed through another selector
             String format = WordTools.GetAttribute(node_, WordTools.ATTR_DATEFORMAT, "");
 
-            // A format missing from the shared list is added first so it can be shown. The index
-            // is looked up again because the reload changed the list. An element without a format
-            // adds nothing and shows no entry.
+            // A format missing from the shared list is added first so it can be shown. The list
+            // is reloaded in any case (it may have changed through another selector), and the
+            // index is looked up again. An element without a format adds nothing and shows no entry.
             int index = WordTools.getDateTools().getIndexForFormatString(format);
             if (index == -1 && format != "")
             {
                 WordTools.getDateTools().addDate(format);
-                loadFormats();
             }
+            loadFormats();
 
             index = WordTools.getDateTools().getIndexForFormatString(format);
             displayCombo.SelectedIndex = index;

@@ -330,21 +330,12 @@ namespace AMP.TaskPanel.Config.Elements
             tableParaBox.SelectedItem = shownSpacing(WordTools.GetAttribute(sectionNode_, WordTools.ATTR_TABLE_PARA_SPACING, "-"));
             tableListBox.SelectedItem = shownSpacing(WordTools.GetAttribute(sectionNode_, WordTools.ATTR_TABLE_LIST_SPACING, "-"));
             tableTableBox.SelectedItem = shownSpacing(WordTools.GetAttribute(sectionNode_, WordTools.ATTR_TABLE_TABLE_SPACING, "-"));
-            {
-                string t = WordTools.GetAttribute(sectionNode_, WordTools.ATTR_ITEM_SPACING, "-");
-                // The item-spacing list only holds "-" and "1" to "9", so a stored "0" would match
-                // nothing. It is shown as "1" so that an entry stays selected.
-                if (t == "0")
-                {
-                    t = "1";
-                }
-                itemSpacingNumBox.SelectedItem = t;
-            }
+            itemSpacingNumBox.SelectedItem = shownSpacing(WordTools.GetAttribute(sectionNode_, WordTools.ATTR_ITEM_SPACING, "-"));
         }
 
         /// <summary>
-        /// The spacing lists hold "-" and "1" to "9"; a stored "0" (written by the pre-1.3 upgrade)
-        /// is shown as "1", as in the item-spacing box, so that an entry stays selected.
+        /// The spacing lists hold "-" and "1" to "9", so a stored "0" (written by the pre-1.3
+        /// upgrade) would match nothing. It is shown as "1" so that an entry stays selected.
         /// </summary>
         private static string shownSpacing(string spacing)
         {
