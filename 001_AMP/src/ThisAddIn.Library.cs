@@ -60,10 +60,7 @@ namespace AMP
                 return;
             }
             WordTools.Ribbon.UpdateLibraryLists();
-            foreach (System.Windows.Forms.Control selector in library_.Controls.Find("librarySelector1", true))
-            {
-                ((LibrarySelector)selector).UpdateRibbonFromSelection();
-            }
+            library_.UpdateRibbonFromSelection();
         }
 
         partial void releaseLibraryPane()

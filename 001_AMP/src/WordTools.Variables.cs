@@ -11,9 +11,13 @@ namespace AMP {
          */
         public static string GetVariable(string name, string defaultValue) {
             Document doc = GetActiveDocument();
-            if (doc == null) {
-                return defaultValue;
-            }
+            return doc == null ? defaultValue : GetVariable(doc, name, defaultValue);
+        }
+
+        /**
+         * Returns the value of doc's variable name, or defaultValue when there is no such variable
+         */
+        public static string GetVariable(Document doc, string name, string defaultValue) {
             foreach (Variable v in doc.Variables) {
                 if (v.Name == name) {
                     return v.Value;

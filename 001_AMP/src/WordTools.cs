@@ -300,7 +300,11 @@ namespace AMP {
         }
 
         public static XMLNode GetMainDocumentAmpNode() {
-            Microsoft.Office.Interop.Word.XMLNodes arrNodes = GetActiveDocument().StoryRanges[Microsoft.Office.Interop.Word.WdStoryType.wdMainTextStory].XMLNodes;
+            return GetMainDocumentAmpNode(GetActiveDocument());
+        }
+
+        public static XMLNode GetMainDocumentAmpNode(Microsoft.Office.Interop.Word.Document doc) {
+            Microsoft.Office.Interop.Word.XMLNodes arrNodes = doc.StoryRanges[Microsoft.Office.Interop.Word.WdStoryType.wdMainTextStory].XMLNodes;
             for (int i = 1; i <= arrNodes.Count; i++) {
                 if (arrNodes.get_Item(i).BaseName == WordTools.ELEM_AMP) {
                     return arrNodes.get_Item(i);
@@ -759,8 +763,6 @@ namespace AMP {
                     ObjectId customer = ObjectIdTools.construct(ServerAccessConfigDialog.getSingleton().Customer);
                     
                     string name = ServerAccessConfigDialog.getSingleton().CustomerDisplayName;
-                    bool releaseCandidate = false;
-                    bool shippable = true;
                     treeBrowser_.IniTree(name, customer, null, null, false, false);
                 } catch (Exception e) {
                     MessageBox.Show(e.Message);

@@ -271,12 +271,9 @@ namespace AMP.Ribbons
             {
                 return;
             }
-            foreach (string key in library.LibEntries.Keys)
+            foreach (string key in library.ShownGroupNames())
             {
-                if (key != WordTools.WELREVAN_LIB_NUMBERING && key != WordTools.WELREVAN_LIB_SNIPPETS)
-                {
-                    groupDropDown.Items.Add(newItem(key));
-                }
+                groupDropDown.Items.Add(newItem(key));
             }
         }
 

@@ -59,21 +59,8 @@ namespace AMP.Upgrade
         /// </summary>
         public static bool isAmp1Document(Document amp1Doc)
         {
-            bool hasVersion = false;
-            foreach (Variable var in amp1Doc.Variables)
-            {
-                if (var.Name == AMP1_VAR_VERSION)
-                    hasVersion = true;
-            }
-            if (!hasVersion)
-                return false;
-
-            foreach (Microsoft.Office.Interop.Word.XMLNode node in amp1Doc.StoryRanges[WdStoryType.wdMainTextStory].XMLNodes)
-            {
-                if (node.BaseName == WordTools.ELEM_AMP)
-                    return false;
-            }
-            return true;
+            return WordTools.GetVariable(amp1Doc, AMP1_VAR_VERSION, null) != null
+                && WordTools.GetMainDocumentAmpNode(amp1Doc) == null;
         }
 
         /// <summary>
@@ -246,15 +233,7 @@ namespace AMP.Upgrade
         /// </summary>
         private void ConvertGlobalSettings()
         {
-            Microsoft.Office.Interop.Word.XMLNode amp = null;
-            foreach (Microsoft.Office.Interop.Word.XMLNode node in doc.StoryRanges[WdStoryType.wdMainTextStory].XMLNodes)
-            {
-                if (node.BaseName == WordTools.ELEM_AMP)
-                {
-                    amp = node;
-                    break;
-                }
-            }
+            Microsoft.Office.Interop.Word.XMLNode amp = WordTools.GetMainDocumentAmpNode(doc);
             if (amp == null)
                 return;
 

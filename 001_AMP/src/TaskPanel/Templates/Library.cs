@@ -437,5 +437,13 @@ namespace AMP.TaskPanel.Templates
                 WordTools.Ribbon.selectedLibName(),
                 WordTools.Ribbon.selectedGroupName());
         }
+
+        /// <summary>
+        /// The ribbon's lists take over the library and group chosen in this pane.
+        /// </summary>
+        public void UpdateRibbonFromSelection()
+        {
+            librarySelector1.UpdateRibbonFromSelection();
+        }
     }
 }

@@ -372,17 +372,11 @@ namespace AMP.TaskPanel.Templates
 
         public void UpdateGroupNames()
         {
-            // Entries keyed WELREVAN_LIB_NUMBERING and WELREVAN_LIB_SNIPPETS are hidden, so they
-            // cannot be selected, renamed or removed here.
             groupCombo.ComboBox.Items.Clear();
             TemplateLibrary curLib = getCurrentTemplateLibrary();
             if (curLib != null)
             {
-                foreach (String key in curLib.LibEntries.Keys)
-                    if (!(key == WordTools.WELREVAN_LIB_NUMBERING) && !(key == WordTools.WELREVAN_LIB_SNIPPETS))
-                    {
-                        groupCombo.ComboBox.Items.Add(key);
-                    }
+                groupCombo.ComboBox.Items.AddRange(curLib.ShownGroupNames().ToArray());
                 if (groupCombo.ComboBox.Items.Count > 0)
                     groupCombo.ComboBox.SelectedIndex = 0;
             }

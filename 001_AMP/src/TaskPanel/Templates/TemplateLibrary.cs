@@ -32,6 +32,19 @@ namespace AMP.TaskPanel.Templates
         Filename = filename;
     }
 
+    /// <summary>
+    /// The group names the library lists show. Entries keyed WELREVAN_LIB_NUMBERING and
+    /// WELREVAN_LIB_SNIPPETS are hidden, so they cannot be selected, renamed or removed.
+    /// </summary>
+    public ArrayList ShownGroupNames()
+    {
+        ArrayList names = new ArrayList();
+        foreach (String key in LibEntries.Keys)
+            if (key != WordTools.WELREVAN_LIB_NUMBERING && key != WordTools.WELREVAN_LIB_SNIPPETS)
+                names.Add(key);
+        return names;
+    }
+
     public string Filename
     {
         get
