@@ -11,6 +11,9 @@ namespace Microsoft.Office.Interop.Word
 {
     public class Document
     {
+        /// <summary>Word's "Command failed", as Save throws it when Save As is cancelled.</summary>
+        internal const int CommandFailed = unchecked((int)0x800A1066);
+
         private readonly Application app_;
         internal WordPackage Package;
         internal int Version;
@@ -90,7 +93,6 @@ namespace Microsoft.Office.Interop.Word
         public StoryRanges StoryRanges { get { return new StoryRanges(this); } }
         public Sections Sections { get { return new Sections(this); } }
         public Variables Variables { get { return new Variables(this); } }
-        public Bookmarks Bookmarks { get { return new Bookmarks(MainStory, 0, MainStory.Length); } }
 
         // ------------------------------------------------------------------ internals
 
@@ -165,7 +167,7 @@ namespace Microsoft.Office.Interop.Word
             if (fullName_ == null)
             {
                 object name = AskFileName();
-                if (name == null) throw new System.Runtime.InteropServices.COMException("Command failed", unchecked((int)0x800A1066));
+                if (name == null) throw new System.Runtime.InteropServices.COMException("Command failed", CommandFailed);
                 object missing = Type.Missing;
                 SaveAs(ref name, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing,
                     ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);

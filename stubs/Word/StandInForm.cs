@@ -94,7 +94,7 @@ namespace Microsoft.Office.Interop.Word
             {
                 // A cancelled Save As (Word's "Command failed") needs no message.
                 System.Runtime.InteropServices.COMException com = e as System.Runtime.InteropServices.COMException;
-                if (com == null || com.ErrorCode != unchecked((int)0x800A1066)) MessageBox.Show(this, e.Message, app_.Name);
+                if (com == null || com.ErrorCode != Document.CommandFailed) MessageBox.Show(this, e.Message, app_.Name);
             }
             return false;
         }

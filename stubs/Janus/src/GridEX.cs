@@ -395,28 +395,31 @@ namespace Janus.Windows.GridEX
         public void RetrieveStructure()
         {
             retrieving_ = true;
-            grid_.Columns.Clear();
-            rootTable_.Columns.Clear();
-            rootTable_.FormatConditions.Clear();
-            DataTable table = dataSource_ as DataTable;
-            if (table == null && dataSource_ is DataView)
-                table = ((DataView)dataSource_).Table;
-            if (table == null)
+            try
+            {
+                grid_.Columns.Clear();
+                rootTable_.Columns.Clear();
+                rootTable_.FormatConditions.Clear();
+                DataTable table = dataSource_ as DataTable;
+                if (table == null && dataSource_ is DataView)
+                    table = ((DataView)dataSource_).Table;
+                if (table == null)
+                    return;
+                foreach (DataColumn dc in table.Columns)
+                {
+                    DataGridViewColumn c = dc.DataType == typeof(bool) ? (DataGridViewColumn)new DataGridViewCheckBoxColumn() : new DataGridViewTextBoxColumn();
+                    c.DataPropertyName = dc.ColumnName;
+                    c.Name = dc.ColumnName;
+                    c.HeaderText = dc.Caption;
+                    c.SortMode = DataGridViewColumnSortMode.NotSortable;
+                    grid_.Columns.Add(c);
+                    rootTable_.Columns.Add(new GridEXColumn(c));
+                }
+            }
+            finally
             {
                 retrieving_ = false;
-                return;
             }
-            foreach (DataColumn dc in table.Columns)
-            {
-                DataGridViewColumn c = dc.DataType == typeof(bool) ? (DataGridViewColumn)new DataGridViewCheckBoxColumn() : new DataGridViewTextBoxColumn();
-                c.DataPropertyName = dc.ColumnName;
-                c.Name = dc.ColumnName;
-                c.HeaderText = dc.Caption;
-                c.SortMode = DataGridViewColumnSortMode.NotSortable;
-                grid_.Columns.Add(c);
-                rootTable_.Columns.Add(new GridEXColumn(c));
-            }
-            retrieving_ = false;
             applyColumnAutoResize();
         }
 
