@@ -13,8 +13,6 @@ namespace AMP.TaskPanel.Config.Elements
     /// </summary>
     public partial class ConditionBlockConfig : UserControl
     {
-        Word.XMLNode node_;
-
         public ConditionBlockConfig()
         {
             InitializeComponent();
@@ -22,7 +20,7 @@ namespace AMP.TaskPanel.Config.Elements
 
         public void updateFromNode(Word.XMLNode node)
         {
-            node_ = node;
+            // The block has no settings of its own to show.
         }
     }
 }

@@ -11,8 +11,6 @@ namespace AMP.TaskPanel.Config.Elements
     /// </summary>
     public partial class MTConfig : UserControl
     {
-        Word.XMLNode node_;
-
         public MTConfig()
         {
             InitializeComponent();
@@ -20,7 +18,6 @@ namespace AMP.TaskPanel.Config.Elements
 
         public void updateFromNode(Word.XMLNode node)
         {
-            node_ = node;
             formatNodeConfig1.updateFromNode(node);
         }
     }
