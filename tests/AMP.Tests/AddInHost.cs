@@ -55,6 +55,8 @@ namespace AMP.Tests
 
         public void Dispose()
         {
+            // Word's window goes before the add-in takes its panes out of it.
+            Word.Visible = false;
             AddIn.Stop();
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfig_);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldData_);
@@ -65,6 +67,18 @@ namespace AMP.Tests
             catch (IOException)
             {
             }
+        }
+
+        /// <summary>Runs the message loop until the condition holds, for at most 8 seconds.</summary>
+        public static void WaitFor(Func<bool> condition)
+        {
+            DateTime end = DateTime.Now.AddSeconds(8);
+            while (!condition() && DateTime.Now < end)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+            Assert.True(condition());
         }
 
         /// <summary>A file of the test data, copied beside the tests.</summary>

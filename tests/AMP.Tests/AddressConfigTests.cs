@@ -19,8 +19,6 @@ namespace AMP.Tests
 
         public void Dispose()
         {
-            // Word's window goes before the add-in takes its panes out of it.
-            host_.Word.Visible = false;
             host_.Dispose();
         }
 
@@ -34,7 +32,6 @@ namespace AMP.Tests
         {
             AddInHost host = host_;
             Word.Document doc = ConfigPanels.Open(host);
-            Word.XMLNode author = ConfigPanels.Node(doc, "Author");
             AddressConfig config = ConfigPanels.Select<AddressConfig>(host, ConfigPanels.Node(doc, "FirstFormat"));
 
             toggle(config, "lastConfig");

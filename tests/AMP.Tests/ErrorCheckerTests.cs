@@ -219,17 +219,6 @@ namespace AMP.Tests
 
         /// <summary>Pumps messages until the condition holds (the checker waits a second after
         /// the last change and then runs on its own thread).</summary>
-        private static void waitFor(Func<bool> condition)
-        {
-            DateTime end = DateTime.Now.AddSeconds(8);
-            while (!condition() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(20);
-            }
-            Assert.True(condition());
-        }
-
         [Fact]
         public void PaneListsTheProblemsAndHidesWhenTheyAreMended()
         {
@@ -243,7 +232,7 @@ namespace AMP.Tests
                         "filter", "S1A", "filterIsCode", "true"),
                     "filter", "S1", "filterIsCode", "true"));
             // Opening the document asked for a check.
-            waitFor(() => host_.AddIn.ErrorPane.Visible && label().StartsWith("Found "));
+            AddInHost.WaitFor(() => host_.AddIn.ErrorPane.Visible && label().StartsWith("Found "));
             List<string> messages = rows();
             Assert.Equal("Found 4 errors and 8 potential problems", label());
             Assert.Contains("No subelements defined for Name", messages);
@@ -266,7 +255,7 @@ namespace AMP.Tests
                     WordTools.SetAttribute(n, "path", "a/b");
             }
             host_.AddIn.runErrorChecker();
-            waitFor(() => !host_.AddIn.ErrorPane.Visible);
+            AddInHost.WaitFor(() => !host_.AddIn.ErrorPane.Visible);
         }
 
         [Fact]
@@ -278,7 +267,7 @@ namespace AMP.Tests
             open(Section("") + Section("", "filter", "10164-2", "filterIsCode", "true")
                 + Section(E("SubSection", E("TitleFormat", P("Sub")), "filter", "99999-8", "filterIsCode", "true"),
                     "filter", "99999-9", "filterIsCode", "true"));
-            waitFor(() => host_.AddIn.ErrorPane.Visible && label().StartsWith("Found "));
+            AddInHost.WaitFor(() => host_.AddIn.ErrorPane.Visible && label().StartsWith("Found "));
 
             List<string> messages = rows();
             Assert.Contains("The code for the filter (99999-9) couldn't be found in the list of known codes.", messages);

@@ -73,7 +73,6 @@ namespace AMP.Tests
 
         public void Dispose()
         {
-            host_.Word.Visible = false;
             host_.Dispose();
         }
 
@@ -121,17 +120,6 @@ namespace AMP.Tests
             }
         }
 
-        private static void waitFor(Func<bool> condition)
-        {
-            DateTime end = DateTime.Now.AddSeconds(8);
-            while (!condition() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(20);
-            }
-            Assert.True(condition());
-        }
-
         private XmlDocument read(string path)
         {
             XmlDocument doc = new XmlDocument();
@@ -177,7 +165,7 @@ namespace AMP.Tests
         public void PaneAndRibbonStayOnTheSameLibraryAndGroup()
         {
             selector().SelectItems("Mine", "Notes");
-            waitFor(() => host_.Ribbon.selectedLibName() == "Mine" && host_.Ribbon.selectedGroupName() == "Notes");
+            AddInHost.WaitFor(() => host_.Ribbon.selectedLibName() == "Mine" && host_.Ribbon.selectedGroupName() == "Notes");
 
             int welreVan = ThisAddIn.TemplateLibraryCollection.getLibCollection().Keys.Cast<string>().ToList().IndexOf("WelreVan");
             host_.Ribbon.SelectLibrary(welreVan, 0, true);
@@ -364,11 +352,11 @@ namespace AMP.Tests
             ThisAddIn.TemplateLibraryCollection.addLib(TemplateLibrary.ImportFromFile(shared, false));
             selector().UpdateLibNames();
             selector().SelectItems("Team", "Forms");
-            waitFor(() => host_.Ribbon.selectedLibName() == "Team");
+            AddInHost.WaitFor(() => host_.Ribbon.selectedLibName() == "Team");
 
             File.WriteAllText(shared, LibFile("Team", Group("Forms", "Visit", "Follow-up")));
 
-            waitFor(() => entries().Items.Contains("Follow-up"));
+            AddInHost.WaitFor(() => entries().Items.Contains("Follow-up"));
         }
     }
 }

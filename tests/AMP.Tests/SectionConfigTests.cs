@@ -200,8 +200,6 @@ namespace AMP.Tests
 
         public void Dispose()
         {
-            // Word's window goes before the add-in takes its panes out of it.
-            host_.Word.Visible = false;
             host_.Dispose();
         }
 

@@ -136,17 +136,10 @@ namespace AMP.Tests
                 Assert.Equal(WordTools.AmpXsdVersion, attr(amp, "version"));
 
                 // The Section panel's Advanced dialog takes the "0" and closes with OK.
-                try
-                {
-                    AMP.TaskPanel.Config.Elements.SectionConfig config = ConfigPanels.Select<AMP.TaskPanel.Config.Elements.SectionConfig>(host, ConfigPanels.Node(doc, "TitleFormat"));
-                    ConfigPanels.AnswerDialog(f => ConfigPanels.Click(ConfigPanels.Find<Button>(f, "okButton")),
-                        () => ConfigPanels.Click(ConfigPanels.Find<Button>(config, "plainTextButton")));
-                    Assert.Equal("1", ConfigPanels.Attr(doc, "Section", "paragraphParagraphSpacing"));
-                }
-                finally
-                {
-                    host.Word.Visible = false;
-                }
+                AMP.TaskPanel.Config.Elements.SectionConfig config = ConfigPanels.Select<AMP.TaskPanel.Config.Elements.SectionConfig>(host, ConfigPanels.Node(doc, "TitleFormat"));
+                ConfigPanels.AnswerDialog(f => ConfigPanels.Click(ConfigPanels.Find<Button>(f, "okButton")),
+                    () => ConfigPanels.Click(ConfigPanels.Find<Button>(config, "plainTextButton")));
+                Assert.Equal("1", ConfigPanels.Attr(doc, "Section", "paragraphParagraphSpacing"));
             }
         }
 
