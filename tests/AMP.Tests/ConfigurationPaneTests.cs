@@ -62,38 +62,13 @@ namespace AMP.Tests
             doc_ = host_.Open(AddInHost.DocumentWithBody(body));
         }
 
-        private static Word.XMLNode find(Word.XMLNodes nodes, string name)
-        {
-            foreach (Word.XMLNode n in nodes)
-            {
-                if (n.BaseName == name)
-                    return n;
-                Word.XMLNode child = find(n.ChildNodes, name);
-                if (child != null)
-                    return child;
-            }
-            return null;
-        }
-
         /// <summary>Puts the cursor inside the first element of that name, or at the start.</summary>
         private Control select(string element)
         {
-            int pos = element == null ? 0 : find(doc_.XMLNodes, element).Range.Start + 1;
+            int pos = element == null ? 0 : ConfigPanels.Node(doc_, element).Range.Start + 1;
             host_.Word.Selection.SetRange(pos, pos);
             Configuration pane = (Configuration)host_.AddIn.ConfigurationPane.Control;
             return pane.Controls.Cast<Control>().Single();
-        }
-
-        private static T control<T>(Control panel, string name) where T : Control
-        {
-            return (T)panel.Controls.Find(name, true).Single();
-        }
-
-        /// <summary>Clicks a button whether or not its window is on screen.</summary>
-        private static void click(Button button)
-        {
-            typeof(Button).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .Invoke(button, new object[] { EventArgs.Empty });
         }
 
         private static void pump()
@@ -126,8 +101,8 @@ namespace AMP.Tests
             open(P(R("Report")) + F("DocTitle", "Title"));
             AMPConfig panel = Assert.IsType<AMPConfig>(select(null));
 
-            control<CheckBox>(panel, "hideSectionsWithEmptyTitle").Checked = true;
-            control<RadioButton>(panel, "cdaRadio").Checked = true;
+            ConfigPanels.Find<CheckBox>(panel, "hideSectionsWithEmptyTitle").Checked = true;
+            ConfigPanels.Find<RadioButton>(panel, "cdaRadio").Checked = true;
 
             Assert.Equal("true", attr("AMP", "hideSectionsWithEmptyTitle"));
             Assert.Equal("cda", attr("AMP", "sectionOrdering"));
@@ -146,7 +121,7 @@ namespace AMP.Tests
             open(F("Date", "1/1/2000", "dateFormat", "[M]/[D]/[Y]"));
             DateNodeConfig panel = Assert.IsType<DateNodeConfig>(select("Date"));
 
-            ComboBox combo = control<ComboBox>(panel, "displayCombo");
+            ComboBox combo = ConfigPanels.Find<ComboBox>(panel, "displayCombo");
             Assert.Equal("[M]/[D]/[Y]", WordTools.getDateTools().getFormat((string)combo.SelectedItem));
             int other = combo.SelectedIndex == 0 ? 1 : 0;
             combo.SelectedIndex = other;
@@ -160,22 +135,12 @@ namespace AMP.Tests
             open(F("DOB", "1/1/2000", "dateFormat", "[M]/[D]/[Y]"));
             DateNodeConfig panel = Assert.IsType<DateNodeConfig>(select("DOB"));
 
-            // The builder is modal: a timer, ticking inside its loop, types the format and presses OK.
-            using (Timer timer = new Timer())
+            // The builder is modal: it is answered with the format and OK.
+            ConfigPanels.AnswerDialog(f =>
             {
-                timer.Interval = 100;
-                timer.Tick += delegate
-                {
-                    DateBuilder builder = Application.OpenForms.OfType<DateBuilder>().FirstOrDefault();
-                    if (builder == null)
-                        return;
-                    timer.Stop();
-                    builder.FormatString = "[Y]-[M01]-[D01]";
-                    click(builder.Controls.Find("okButton", true).OfType<Button>().Single());
-                };
-                timer.Start();
-                click(control<Button>(panel, "addButton"));
-            }
+                ((DateBuilder)f).FormatString = "[Y]-[M01]-[D01]";
+                ConfigPanels.Click(ConfigPanels.Find<Button>(f, "okButton"));
+            }, () => ConfigPanels.Click(ConfigPanels.Find<Button>(panel, "addButton")));
 
             Assert.Equal("[Y]-[M01]-[D01]", attr("DOB", "dateFormat"));
             Assert.Contains(EvnoRexPublish.EvnoRexPublish.FormatCdaDate("[Y]-[M01]-[D01]"), WordTools.getDateTools().DisplayStrings.Cast<string>());
@@ -192,7 +157,7 @@ namespace AMP.Tests
             XPathConfig panel = Assert.IsType<XPathConfig>(select("XPath"));
 
             Assert.Equal(EvnoRexPublish.EvnoRexPublish.FormatCdaDate("[Y] [D1o]"),
-                control<ComboBox>(panel, "displayCombo").SelectedItem);
+                ConfigPanels.Find<ComboBox>(panel, "displayCombo").SelectedItem);
         }
 
         [Fact]
@@ -200,8 +165,8 @@ namespace AMP.Tests
         {
             open(F("DocTitle", "Title"));
             FormatNodeConfig panel = Assert.IsType<FormatNodeConfig>(select("DocTitle"));
-            TextBox defaultText = control<TextBox>(panel, "defaultTextBox");
-            CheckBox pre = control<CheckBox>(panel, "preConditionalBox");
+            TextBox defaultText = ConfigPanels.Find<TextBox>(panel, "defaultTextBox");
+            CheckBox pre = ConfigPanels.Find<CheckBox>(panel, "preConditionalBox");
 
             pre.Checked = true;
             Assert.Equal("true", attr("DocTitle/Format", "preTextConditional"));
@@ -218,7 +183,7 @@ namespace AMP.Tests
             open(F("MT", "MT"));
             MTConfig panel = Assert.IsType<MTConfig>(select("MT"));
 
-            control<TextBox>(panel, "defaultTextBox").Text = "n/a";
+            ConfigPanels.Find<TextBox>(panel, "defaultTextBox").Text = "n/a";
 
             Assert.Equal("n/a", attr("MT/Format", "defaultText"));
         }
@@ -229,10 +194,10 @@ namespace AMP.Tests
             open(F("CustomProperty", "Property", "group", "", "property", ""));
             ADTConfig panel = Assert.IsType<ADTConfig>(select("CustomProperty"));
 
-            control<TextBox>(panel, "groupNameBox").Text = "visit";
-            control<TextBox>(panel, "propertyBox").Text = " room ";
-            control<RadioButton>(panel, "numberButton").Checked = true;
-            control<TextBox>(panel, "numberFormatBox").Text = "0.00";
+            ConfigPanels.Find<TextBox>(panel, "groupNameBox").Text = "visit";
+            ConfigPanels.Find<TextBox>(panel, "propertyBox").Text = " room ";
+            ConfigPanels.Find<RadioButton>(panel, "numberButton").Checked = true;
+            ConfigPanels.Find<TextBox>(panel, "numberFormatBox").Text = "0.00";
 
             Assert.Equal("visit", attr("CustomProperty", "group"));
             Assert.Equal("room", attr("CustomProperty", "property"));
@@ -250,12 +215,12 @@ namespace AMP.Tests
             open(F("XPath", "Value", "path", "", "type", "string"));
             XPathConfig panel = Assert.IsType<XPathConfig>(select("XPath"));
 
-            control<TextBox>(panel, "pathBox").Text = "/cda:ClinicalDocument/cda:title ";
-            control<RadioButton>(panel, "numberButton").Checked = true;
-            control<TextBox>(panel, "numberFormatBox").Text = "0.00";
+            ConfigPanels.Find<TextBox>(panel, "pathBox").Text = "/cda:ClinicalDocument/cda:title ";
+            ConfigPanels.Find<RadioButton>(panel, "numberButton").Checked = true;
+            ConfigPanels.Find<TextBox>(panel, "numberFormatBox").Text = "0.00";
 
             Assert.Equal("/cda:ClinicalDocument/cda:title", attr("XPath", "path"));
-            Assert.Equal("/cda:ClinicalDocument/cda:title", find(doc_.XMLNodes, "Format").Text);
+            Assert.Equal("/cda:ClinicalDocument/cda:title", ConfigPanels.Node(doc_, "Format").Text);
             Assert.Equal("numeric", attr("XPath", "type"));
             Assert.Equal("0.00", attr("XPath", "numberFormat"));
         }
@@ -270,7 +235,7 @@ namespace AMP.Tests
             Application.ThreadException += count;
             try
             {
-                click(control<Button>(panel, "helpButton"));
+                ConfigPanels.Click(ConfigPanels.Find<Button>(panel, "helpButton"));
                 pump();
                 DateFormatHelp help = Application.OpenForms.OfType<DateFormatHelp>().Single();
                 Assert.Contains("numeric", help.Controls.OfType<RichTextBox>().Single().Text);
@@ -292,7 +257,7 @@ namespace AMP.Tests
             XPathConfig panel = Assert.IsType<XPathConfig>(select("XPath"));
 
             // Selecting the element runs the check at once.
-            Assert.NotEqual("", control<RichTextBox>(panel, "errorLabel").Text);
+            Assert.NotEqual("", ConfigPanels.Find<RichTextBox>(panel, "errorLabel").Text);
         }
 
         [Fact]
@@ -300,7 +265,7 @@ namespace AMP.Tests
         {
             open(P(R("Report")) + P(E("Conditional", R("Conditional text"), "path", "")));
             ConditionalConfig panel = Assert.IsType<ConditionalConfig>(select("Conditional"));
-            TextBox path = control<TextBox>(panel, "pathBox");
+            TextBox path = ConfigPanels.Find<TextBox>(panel, "pathBox");
 
             path.Text = "cda:title='x'";
             Assert.Equal("cda:title='x'", attr("Conditional", "path"));
@@ -309,7 +274,7 @@ namespace AMP.Tests
             path.Text = "cda:title=\"x\"";
             select(null);
             select("Conditional");
-            Assert.Equal("the \" is not supported for XPath", control<RichTextBox>(panel, "errorLabel").Text);
+            Assert.Equal("the \" is not supported for XPath", ConfigPanels.Find<RichTextBox>(panel, "errorLabel").Text);
         }
 
         [Fact]
@@ -337,7 +302,7 @@ namespace AMP.Tests
                 Control panel = select(names[i]);
                 Assert.IsType(panels[i], panel);
                 if (panel is XPathConfig || panel is ConditionalConfig)
-                    control<TextBox>(panel, "pathBox").Text = "/cda:ClinicalDocument/cda:recordTarget/cda:patientRole/cda:id/@extension";
+                    ConfigPanels.Find<TextBox>(panel, "pathBox").Text = "/cda:ClinicalDocument/cda:recordTarget/cda:patientRole/cda:id/@extension";
             }
 
             EvnoRexPublish.EvnoRexPublish engine = new EvnoRexPublish.EvnoRexPublish();

@@ -78,46 +78,14 @@ namespace AMP.Tests
 
         // ---- helpers ----
 
-        private T find<T>(Control parent, string name) where T : Control
-        {
-            return (T)parent.Controls.Find(name, true).First();
-        }
-
         private LibrarySelector selector()
         {
-            return find<LibrarySelector>(library_, "librarySelector1");
+            return ConfigPanels.Find<LibrarySelector>(library_, "librarySelector1");
         }
 
         private ListBox entries()
         {
-            return find<ListBox>(library_, "libListBox");
-        }
-
-        private static void click(Button button)
-        {
-            typeof(Button).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
-        }
-
-        /// <summary>Runs a job while a timer clicks the button named 'answer' of the message box
-        /// it brings up.</summary>
-        private static void answering(string answer, Action job)
-        {
-            using (Timer timer = new Timer())
-            {
-                timer.Interval = 100;
-                timer.Tick += delegate
-                {
-                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
-                        foreach (Button b in form.Controls.OfType<Button>())
-                            if (b.Text.Replace("&", "") == answer)
-                            {
-                                b.PerformClick();
-                                return;
-                            }
-                };
-                timer.Start();
-                job();
-            }
+            return ConfigPanels.Find<ListBox>(library_, "libListBox");
         }
 
         private XmlDocument read(string path)
@@ -148,8 +116,8 @@ namespace AMP.Tests
         [Fact]
         public void BrowsingShowsTheLibrariesGroupsAndEntries()
         {
-            AddRemoveEditCombo libraries = find<AddRemoveEditCombo>(library_, "libraryCombo");
-            AddRemoveEditCombo groups = find<AddRemoveEditCombo>(library_, "groupCombo");
+            AddRemoveEditCombo libraries = ConfigPanels.Find<AddRemoveEditCombo>(library_, "libraryCombo");
+            AddRemoveEditCombo groups = ConfigPanels.Find<AddRemoveEditCombo>(library_, "groupCombo");
             Assert.Equal(new[] { "Mine", "WelreVan" }, libraries.ComboBox.Items.Cast<string>().OrderBy(s => s));
 
             selector().SelectItems("Mine", "Letters");
@@ -193,23 +161,13 @@ namespace AMP.Tests
             host_.Word.Selection.SetRange(section.Range.Start, section.Range.End);
             selector().SelectItems("Mine", "Letters");
 
-            using (Timer timer = new Timer())
+            ConfigPanels.AnswerDialog(dlg =>
             {
-                timer.Interval = 100;
-                timer.Tick += delegate
-                {
-                    AddToLibDlg dlg = Application.OpenForms.OfType<AddToLibDlg>().FirstOrDefault();
-                    if (dlg != null)
-                    {
-                        // The name loses the characters the library file can't hold, and
-                        // Greeting is taken already.
-                        find<TextBox>(dlg, "nameTextBox").Text = "Gree<ting>";
-                        find<Button>(dlg, "okButton").PerformClick();
-                    }
-                };
-                timer.Start();
-                library_.addTemplate();
-            }
+                // The name loses the characters the library file can't hold, and Greeting is
+                // taken already.
+                ConfigPanels.Find<TextBox>((AddToLibDlg)dlg, "nameTextBox").Text = "Gree<ting>";
+                ConfigPanels.Find<Button>(dlg, "okButton").PerformClick();
+            }, library_.addTemplate);
 
             Assert.Equal(new[] { "Greeting", "Greeting 2" }, entryNames(userFile("AMPlib_Mine.xml"), "Letters").OrderBy(s => s));
             string wordML = read(userFile("AMPlib_Mine.xml")).SelectSingleNode("//entry[entryName='Greeting 2']/wordML").InnerXml;
@@ -272,20 +230,20 @@ namespace AMP.Tests
         [Fact]
         public void LibrariesAreAddedRenamedAndRemoved()
         {
-            AddRemoveEditCombo libraries = find<AddRemoveEditCombo>(library_, "libraryCombo");
+            AddRemoveEditCombo libraries = ConfigPanels.Find<AddRemoveEditCombo>(library_, "libraryCombo");
 
-            click(libraries.AddButton);
+            ConfigPanels.Click(libraries.AddButton);
             Assert.Equal("Lib1", selector().getCurrentTemplateLibrary().LibName);
             Assert.True(File.Exists(userFile("AMPlib_Lib1.xml")));
             Assert.Contains("Lib1", indexNames());
 
             libraries.ComboBox.Text = "Forms";
-            click(libraries.RenameButton);
+            ConfigPanels.Click(libraries.RenameButton);
             Assert.False(File.Exists(userFile("AMPlib_Lib1.xml")));
             Assert.Equal(new[] { "Group" }, read(userFile("AMPlib_Forms.xml")).SelectNodes("//groupName").Cast<XmlNode>().Select(n => n.InnerText));
             Assert.Contains("Forms", indexNames());
 
-            answering("Yes", () => click(libraries.RemoveButton));
+            ConfigPanels.Answering(new[] { "Yes" }, () => ConfigPanels.Click(libraries.RemoveButton));
             Assert.False(File.Exists(userFile("AMPlib_Forms.xml")));
             Assert.DoesNotContain("Forms", indexNames());
         }
@@ -293,18 +251,18 @@ namespace AMP.Tests
         [Fact]
         public void GroupsAreAddedRenamedAndRemoved()
         {
-            AddRemoveEditCombo groups = find<AddRemoveEditCombo>(library_, "groupCombo");
+            AddRemoveEditCombo groups = ConfigPanels.Find<AddRemoveEditCombo>(library_, "groupCombo");
             selector().SelectItems("Mine", "Notes");
 
-            click(groups.AddButton);
+            ConfigPanels.Click(groups.AddButton);
             Assert.Equal("Group1", selector().getCurrentTemplateLibraryGroup().GroupName);
 
             groups.ComboBox.Text = "Drafts";
-            click(groups.RenameButton);
+            ConfigPanels.Click(groups.RenameButton);
             Func<string[]> groupNames = () => read(userFile("AMPlib_Mine.xml")).SelectNodes("//groupName").Cast<XmlNode>().Select(n => n.InnerText).OrderBy(s => s).ToArray();
             Assert.Equal(new[] { "Drafts", "Letters", "Notes" }, groupNames());
 
-            answering("Yes", () => click(groups.RemoveButton));
+            ConfigPanels.Answering(new[] { "Yes" }, () => ConfigPanels.Click(groups.RemoveButton));
             Assert.Equal(new[] { "Letters", "Notes" }, groupNames());
         }
 
@@ -316,7 +274,7 @@ namespace AMP.Tests
             string before = File.ReadAllText(shared);
             ThisAddIn.TemplateLibraryCollection.addLib(TemplateLibrary.ImportFromFile(shared, false));
             selector().UpdateLibNames();
-            AddRemoveEditCombo groups = find<AddRemoveEditCombo>(library_, "groupCombo");
+            AddRemoveEditCombo groups = ConfigPanels.Find<AddRemoveEditCombo>(library_, "groupCombo");
 
             foreach (string lib in new[] { "WelreVan", "Team" })
             {
@@ -339,8 +297,8 @@ namespace AMP.Tests
             using (AddToLibDlg dlg = new AddToLibDlg())
             {
                 dlg.SelectItems("WelreVan", "Generic");
-                find<TextBox>(dlg, "nameTextBox").Text = "Mine too";
-                Assert.False(find<Button>(dlg, "okButton").Enabled);
+                ConfigPanels.Find<TextBox>(dlg, "nameTextBox").Text = "Mine too";
+                Assert.False(ConfigPanels.Find<Button>(dlg, "okButton").Enabled);
             }
         }
 

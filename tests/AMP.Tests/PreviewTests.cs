@@ -23,11 +23,8 @@ namespace AMP.Tests
         private static Word.Document Start(AddInHost host)
         {
             host.AddIn.Start(host.Word);
-            string store = Path.Combine(host.Dir, "store.xml");
-            File.WriteAllText(store, "<store internalVersion=\"2100\"><catalog>"
-                + "<node oid=\"2.16.840.1.113883.3.21.1\" type=\"MtsoCustomer\" description=\"Sample Clinic\"/></catalog></store>");
             ServerAccessConfigDialog.AnswerOkWithoutShowing = true;
-            ServerAccessConfigDialog.getSingleton().Server = store;
+            ServerAccessConfigDialog.getSingleton().Server = AddInHost.Data("config-store.xml");
             return host.Open(File.ReadAllText(AddInHost.Data("amp-sample.wordml.xml")));
         }
 

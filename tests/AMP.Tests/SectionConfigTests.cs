@@ -113,6 +113,29 @@ namespace AMP.Tests
             if (failed != null) throw new Exception("Answering the dialog failed", failed);
         }
 
+        /// <summary>Runs job while a timer clicks, in each modal box that comes up, the first
+        /// button whose text is one of answers.</summary>
+        public static void Answering(string[] answers, Action job)
+        {
+            using (Timer timer = new Timer())
+            {
+                timer.Interval = 100;
+                timer.Tick += delegate
+                {
+                    foreach (Form form in Application.OpenForms)
+                        if (form.Modal)
+                            foreach (Control c in form.Controls)
+                                if (c is Button && Array.IndexOf(answers, c.Text.Replace("&", "")) >= 0)
+                                {
+                                    ((Button)c).PerformClick();
+                                    return;
+                                }
+                };
+                timer.Start();
+                job();
+            }
+        }
+
         /// <summary>
         /// Logs in to a server store (stand-in) older than 2420, whose section codes are AMP's
         /// built-in written forms. The store stays for the later tests, which find the add-in

@@ -67,14 +67,9 @@ namespace AMP.Tests
             host.Open(File.ReadAllText(AddInHost.Data("amp-sample.wordml.xml")));
         }
 
-        private static T Find<T>(Control parent, string name) where T : Control
-        {
-            return (T)parent.Controls.Find(name, true)[0];
-        }
-
         private static string[] Listed(SectionSelector selector)
         {
-            CheckedListBox list = Find<CheckedListBox>(selector, "checkedListBox1");
+            CheckedListBox list = ConfigPanels.Find<CheckedListBox>(selector, "checkedListBox1");
             string[] items = new string[list.Items.Count];
             list.Items.CopyTo(items, 0);
             return items;
@@ -111,39 +106,24 @@ namespace AMP.Tests
                 Assert.Equal(new string[] { "Chief complaint : 10154-3", "Plan of care : 18776-5",
                     "Radiology impression : 19005-8", "Radiology study observation : 18782-3" }, Listed(selector));
 
-                Find<TextBox>(selector, "searchText").Text = "RADIOLOGY";
-                Find<RadioButton>(selector, "filterByTextButton").Checked = true;
+                ConfigPanels.Find<TextBox>(selector, "searchText").Text = "RADIOLOGY";
+                ConfigPanels.Find<RadioButton>(selector, "filterByTextButton").Checked = true;
                 Assert.Equal(new string[] { "Radiology impression : 19005-8", "Radiology study observation : 18782-3" }, Listed(selector));
 
-                Find<RadioButton>(selector, "showAllButton").Checked = true;
+                ConfigPanels.Find<RadioButton>(selector, "showAllButton").Checked = true;
                 Assert.Equal(4, Listed(selector).Length);
 
                 // No model is attached yet: choosing the filter attaches one, picked from the
-                // server's list (the timer takes the one listed).
+                // server's list (the dialog is answered with the one listed).
                 ServerAccessConfigDialog.AnswerOkWithoutShowing = true;
-                Timer timer = new Timer();
-                timer.Interval = 100;
-                timer.Tick += delegate
-                {
-                    List<Form> forms = new List<Form>();
-                    foreach (Form f in Application.OpenForms)
-                        forms.Add(f);
-                    foreach (Form f in forms)
-                        if (f.Visible && f.Modal && f.AcceptButton != null)
-                            f.AcceptButton.PerformClick();
-                        else if (f.Visible && f.Modal)
-                            f.DialogResult = DialogResult.Cancel;
-                };
-                timer.Start();
-                Find<RadioButton>(selector, "filterDMButton").Checked = true;
-                timer.Stop();
-                timer.Dispose();
+                ConfigPanels.AnswerDialog(f => f.AcceptButton.PerformClick(),
+                    () => ConfigPanels.Find<RadioButton>(selector, "filterDMButton").Checked = true);
 
                 Assert.Equal("Radiology Report", WordTools.GetVariable(WordTools.WORDVAR_DM_DISPNAME, ""));
                 Assert.Equal(new string[] { "Chief complaint : 10154-3", "Radiology study observation : 18782-3" }, Listed(selector));
 
                 // Typing a letter selects the first title after it, here the last one.
-                CheckedListBox list = Find<CheckedListBox>(selector, "checkedListBox1");
+                CheckedListBox list = ConfigPanels.Find<CheckedListBox>(selector, "checkedListBox1");
                 typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, new object[] { new KeyPressEventArgs('r') });
                 Assert.Equal("Radiology study observation : 18782-3", list.SelectedItem);
 

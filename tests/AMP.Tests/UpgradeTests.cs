@@ -27,33 +27,8 @@ namespace AMP.Tests
         private static Word.Document open(AddInHost host, string wordML, string answer)
         {
             Word.Document doc = null;
-            answering(answer, delegate { doc = host.Open(wordML); });
+            ConfigPanels.Answering(new[] { answer, "OK" }, delegate { doc = host.Open(wordML); });
             return doc;
-        }
-
-        /// <summary>Runs a job while a timer clicks the button named 'answer' (or OK) of each
-        /// message box that comes up.</summary>
-        private static void answering(string answer, Action job)
-        {
-            using (Timer timer = new Timer())
-            {
-                timer.Interval = 100;
-                timer.Tick += delegate
-                {
-                    foreach (Form form in Application.OpenForms)
-                        foreach (Control c in form.Controls)
-                        {
-                            string text = c is Button ? c.Text.Replace("&", "") : null;
-                            if (text == answer || text == "OK")
-                            {
-                                ((Button)c).PerformClick();
-                                return;
-                            }
-                        }
-                };
-                timer.Start();
-                job();
-            }
         }
 
         private static XmlNamespaceManager ns(XmlDocument xml)
@@ -150,7 +125,7 @@ namespace AMP.Tests
             {
                 host.AddIn.Start(host.Word);
                 Word.Document doc = open(host, sample(), "No");
-                answering("No", delegate { host.Ribbon.upgradeButton.PerformClick(); });
+                ConfigPanels.Answering(new[] { "No", "OK" }, delegate { host.Ribbon.upgradeButton.PerformClick(); });
 
                 // the same file as Word alone reads it
                 Word.Application plainWord = new Word.Application();
@@ -182,7 +157,7 @@ namespace AMP.Tests
                 host.AddIn.Start(host.Word);
                 Word.Document doc = host.Open(wordML);
                 Amp1ToAmp2 upgrader = new Amp1ToAmp2(doc);
-                answering("Yes", delegate { Assert.True(upgrader.upgrade()); });
+                ConfigPanels.Answering(new[] { "Yes", "OK" }, delegate { Assert.True(upgrader.upgrade()); });
 
                 Assert.Equal(0, upgrader.Errors);
                 XmlDocument xml = xmlOf(doc);
