@@ -874,9 +874,8 @@ namespace SyteLio.DataView
 				foreach (string key in toRemove)
 					eidCache.Remove(key);
 			}
-			// succ is zero also when nothing was pending, so committing with no changes shows the
-			// all-errors message.
-			if (succ == 0)
+			// The all-errors message is only for a commit whose every entry failed.
+			if (succ == 0 && bad > 0)
 			{
 				MessageBox.Show("All entries encountered errors.  Please check your connection and try submitting again.");
 			}

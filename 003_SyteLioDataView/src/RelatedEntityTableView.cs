@@ -328,9 +328,13 @@ namespace SyteLio.DataView
 			this.Cursor = System.Windows.Forms.Cursors.WaitCursor;
 			try
 			{
-				// An empty selection raises the event with parameterless args.
+				// An empty selection raises the event with parameterless args and clears
+				// lastSelection_, so choosing the same row again is reported.
 				if (this.gridEX1.SelectedItems.Count == 0)
+				{
 					OnRelatedEntitySelected(new RelatedEntityTableViewEventArgs());
+					lastSelection_ = -1;
+				}
 				else
 				{
 					int row = this.gridEX1.SelectedItems[0].GetRow().RowIndex;

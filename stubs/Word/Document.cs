@@ -210,6 +210,7 @@ namespace Microsoft.Office.Interop.Word
             // Like Word, the document now goes by the new name.
             fullName_ = path;
             name_ = System.IO.Path.GetFileName(path);
+            if (app_ != null && app_.FormIfCreated != null && app_.ActiveDocument == this) app_.FormIfCreated.ShowDocument(this);
             Saved = true;
         }
 

@@ -67,6 +67,8 @@ namespace DataView.Tests
             Assert.Null(TestStore.Author(store, "pbrown"));
             Assert.Equal("2", TestStore.Author(store, "mjones").GetAttribute("status"));
             Assert.Equal(2, table.Rows.Count);
+            // a commit with nothing staged shows no box
+            Assert.Empty(TestStore.AnswerModals(delegate { table.commitChanges(); }, null));
         }
 
         [Fact]

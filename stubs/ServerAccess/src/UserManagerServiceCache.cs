@@ -24,13 +24,18 @@ namespace SyteLio.ServerAccess
             return list.ToArray();
         }
 
-        /// <summary>Adds the group below the service's node; returns its new id.</summary>
+        /// <summary>Adds the group below the service's node; returns its new id. A name already used there is refused.</summary>
         public ObjectId saveUserGroup(ObjectId svc, UserGroup group)
         {
+            string name = group.name == null ? "" : group.name;
             return store_.Change(delegate(XmlDocument doc)
             {
-                XmlElement g = Store.AddChild(Store.NeedNode(doc, svc), "UserGroup");
-                g.SetAttribute("externalId", group.name == null ? "" : group.name);
+                XmlElement service = Store.NeedNode(doc, svc);
+                foreach (XmlElement c in Store.Children(service))
+                    if (Store.IsType(c, "UserGroup") && c.GetAttribute("externalId") == name)
+                        throw new ArgumentException("The group name '" + name + "' is already used.");
+                XmlElement g = Store.AddChild(service, "UserGroup");
+                g.SetAttribute("externalId", name);
                 g.SetAttribute("description", group.description == null ? "" : group.description);
                 return Store.IdOf(g);
             });
