@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using SyteLio;
 using SyteLio.DataView;
-using SyteLio.ServerAccess;
 using Xunit;
 
 namespace DataView.Tests
