@@ -254,8 +254,11 @@ namespace AMP.Controls
                 }
 
                 //insert inside the chosen parent
-                if (WordTools.GetActiveWindow().Selection.XMLParentNode.BaseName ==
-                    parent.BaseName)
+                Microsoft.Office.Interop.Word.XMLNode selNode =
+                    WordTools.GetActiveWindow().Selection.XMLParentNode;
+                if (selNode != null && selNode.BaseName == parent.BaseName &&
+                    selNode.Range.Start == parent.Range.Start &&
+                    selNode.Range.End == parent.Range.End)
                 {
                     // When the cursor's node is empty and inside a table, a single space is
                     // written into it before inserting.
