@@ -219,8 +219,9 @@ namespace AMP.DocumentModel
 		}
 
 		void removeOtherCodes(ArrayList codes) {
+			object oldItem = (oldCheck >= 0 && oldCheck < checkedListBox1.Items.Count) ? checkedListBox1.Items[oldCheck] : null;
 
-			addRemovedCodes(); // add any codes removed by filtering
+			addFilterRemovedCodes(); // add any codes removed by filtering
 
 			// An empty code list removes nothing, so a document model that allows no matching
 			// sections shows the full list instead of an empty one.
@@ -234,6 +235,7 @@ namespace AMP.DocumentModel
 				removeCodes = removeCodes.Trim();
 				removeFilterCodes(removeCodes);
 			}
+			oldCheck = (oldItem == null) ? -1 : checkedListBox1.Items.IndexOf(oldItem);
 
 		}
 
@@ -273,6 +275,8 @@ namespace AMP.DocumentModel
 					index = ArrayList.Adapter(checkedListBox1.Items).BinarySearch(displayText, new CaseInsensitiveComparer());
 					if(index >= 0) {
 						checkedListBox1.Items.RemoveAt(index);
+					} else {
+						filterRemovedCodes.Remove(displayText);
 					}
 				}
 			}
@@ -642,9 +646,8 @@ namespace AMP.DocumentModel
                     else
                     {
                         // When a second item gets checked, the one remembered from before is
-                        // unchecked, so at most one stays checked. oldCheck is a plain index, so
-                        // it can point at another item once the list has been filtered or
-                        // refilled.
+                        // unchecked, so at most one stays checked. removeOtherCodes moves
+                        // oldCheck with its item when the document model filter changes the list.
                         if (oldCheck != -1)
                         {
                             checkedListBox1.SetItemChecked(oldCheck, false);
