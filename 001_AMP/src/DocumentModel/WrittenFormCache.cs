@@ -674,6 +674,8 @@ namespace AMP.DocumentModel
                     }
                 }
 
+                if (xmlDoc == null)
+                    return;
                 XmlNamespaceManager nsmgr = new XmlNamespaceManager(xmlDoc.NameTable);
                 nsmgr.AddNamespace("cds", "urn:cds");
 
@@ -913,14 +915,14 @@ namespace AMP.DocumentModel
                         VocabularyEntryArray dataArray = new VocabularyEntryArray();
                         XmlSerializer s = new XmlSerializer(typeof(VocabularyEntryArray));
                         dataArray = (VocabularyEntryArray)s.Deserialize(reader);
+                        fcdTime.time = dataArray.Time;
                         reader.Close();
                     }
                 }
                 catch (Exception)
                 {
                     // This fallback time applies only when the local file cannot be read or
-                    // deserialised. fcdTime is not taken from a file that was read, so it stays at
-                    // its initial value in that case.
+                    // deserialised. Otherwise fcdTime holds the time stored in the file.
                     fcdTime.time = "19700101120101-0000";
                 }
 
@@ -982,6 +984,7 @@ namespace AMP.DocumentModel
                         VocabularyEntryArray titleDataArray = new VocabularyEntryArray();
                         XmlSerializer titlex = new XmlSerializer(typeof(VocabularyEntryArray));
                         titleDataArray = (VocabularyEntryArray)titlex.Deserialize(reader);
+                        TitlefcdTime.time = titleDataArray.Time;
                         reader.Close();
                     }
                 }
@@ -1276,10 +1279,10 @@ namespace AMP.DocumentModel
                                 }
                             }
                             title = titleBldr.ToString();
-                            // Hashtable.Add throws on a code already added from a lower level. The
-                            // outer catch then skips the remaining entries of this file, so the
+                            // A code already added from a lower level is skipped, so the
                             // first level that supplies a code keeps it.
-                            hashRes.Add(ve.code, title);
+                            if (!hashRes.ContainsKey(ve.code))
+                                hashRes.Add(ve.code, title);
                         }
                     }
                 }
