@@ -448,7 +448,7 @@ namespace AMP.TaskPanel.Config.Elements {
                     int cols = flowLayoutPanel1.Width / 200;
                     float rows = (float) flowLayoutPanel1.Controls.Count / (float) cols;
 
-                    maxHeight = flowLayoutPanel1.MaximumSize.Width;
+                    maxHeight = flowLayoutPanel1.PreferredSize.Height;
                     
                 } else {
                     foreach (Control control in flowLayoutPanel2.Controls) {
