@@ -697,6 +697,12 @@ namespace AMP.TaskPanel.Config.Elements
         //
         private void FocusOver(object sender, EventArgs e)
         {
+            // A hidden box has already committed its text (under Mono it keeps the focus after Enter).
+            if (!editBox.Visible)
+            {
+                return;
+            }
+
             //update the data in editDataList.
             editDataList[this.itemSelected] = editBox.Text;
 
@@ -712,6 +718,8 @@ namespace AMP.TaskPanel.Config.Elements
         // If the edit box data is blank, the item will be removed.
         private void updateFromEditBox()
         {
+            bool wasVisible = editBox.Visible;
+
             //update the data in editDataList.
             editDataList[this.itemSelected] = editBox.Text;
 
@@ -719,6 +727,13 @@ namespace AMP.TaskPanel.Config.Elements
             this.filterList.Items[this.itemSelected] = getDisplayName(editBox.Text);
           
             editBox.Hide();
+
+            // Hiding a visible box runs this method again through editBox_VisibleChanged,
+            // which does the removal below.
+            if (wasVisible)
+            {
+                return;
+            }
                        
             //Delete the item when the data in the selected item is blank
             if (editBox.Text.Trim().Length == 0)
