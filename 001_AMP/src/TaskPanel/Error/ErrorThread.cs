@@ -44,7 +44,7 @@ namespace AMP.TaskPanel.Error
 
         /// <summary>
         /// Set by runErrorChecker so a running check leaves its loops early and reports nothing. It
-        /// is cleared at each tick and when a run ends.
+        /// is cleared when a tick starts a thread and when a run ends.
         /// </summary>
         private bool interruptErrorCheck = false;
         private int errorCount = 0;
@@ -82,17 +82,21 @@ namespace AMP.TaskPanel.Error
         /// <summary>
         /// Runs on the UI thread, because this is a Forms timer. The flag is cleared before
         /// starting so the new thread is not cancelled at once. If a check is still running, no
-        /// second thread starts, and the running one continues with the flag now cleared.
+        /// second thread starts, the flag stays set, and the timer waits another interval.
         /// </summary>
         private void startErrorCheckTimer_Tick(object sender, EventArgs e)
         {
-            interruptErrorCheck = false;
             this.startErrorCheckTimer.Enabled = false;
 
             if (checkThread == null)
             {
+                interruptErrorCheck = false;
                 checkThread = new Thread(DoWork);
                 checkThread.Start();
+            }
+            else
+            {
+                this.startErrorCheckTimer.Enabled = true;
             }
         }
 
