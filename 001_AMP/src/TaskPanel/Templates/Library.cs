@@ -176,6 +176,7 @@ namespace AMP.TaskPanel.Templates
         public bool CanAdd()
         {
             if (librarySelector1.getCurrentTemplateLibrary() == null
+                || librarySelector1.getCurrentTemplateLibraryGroup() == null
                 || librarySelector1.getCurrentTemplateLibrary().LibName == WordTools.WELREVAN_LIB
                 || !librarySelector1.getCurrentTemplateLibrary().IsLocal)
             {
