@@ -313,6 +313,14 @@ namespace AMP.TaskPanel.Templates
         /// </summary>
         private void updateButtons()
         {
+            if (getCurrentTemplateLibrary() == null)
+            {
+                libraryCombo.AddButton.Enabled = true;
+                libraryCombo.RemoveButton.Enabled = false;
+                groupCombo.AddButton.Enabled = false;
+                groupCombo.RemoveButton.Enabled = false;
+                return;
+            }
             if ((getCurrentTemplateLibrary().LibName == WordTools.WELREVAN_LIB) || !((TemplateLibrary)getCurrentTemplateLibrary()).IsLocal)
             {
                 libraryCombo.AddButton.Enabled = true;
