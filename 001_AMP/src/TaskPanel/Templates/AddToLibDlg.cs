@@ -39,8 +39,8 @@ namespace AMP.TaskPanel.Templates
         }
 
         /// <summary>
-        /// The typed name without the characters that would break the library file (entry names
-        /// are written unescaped), made unique within the chosen group by a trailing number.
+        /// The typed name without XML's special characters, made unique within the chosen group
+        /// by a trailing number.
         /// </summary>
         public string getNewEntryName()
         {

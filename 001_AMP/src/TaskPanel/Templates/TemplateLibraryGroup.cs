@@ -44,9 +44,9 @@ namespace AMP.TaskPanel.Templates
 
 		public String getAsXml()
 		{
-			// Values go in without escaping. EntryName must hold no XML special characters and
-			// wordML must be well-formed markup for the result to parse.
-			return "<entry><entryName>" + EntryName + "</entryName><wordML>" + wordML_ 
+			// EntryName is escaped. wordML goes in without escaping and must be well-formed
+			// markup for the result to parse.
+			return "<entry><entryName>" + System.Security.SecurityElement.Escape(EntryName) + "</entryName><wordML>" + wordML_ 
 				+ "</wordML></entry>";
 		}
 	}
@@ -113,7 +113,7 @@ namespace AMP.TaskPanel.Templates
 		{
 			// start the xml string
 			String tempString = "<group>" +
-				"<groupName>" + this.GroupName + "</groupName>" +
+				"<groupName>" + System.Security.SecurityElement.Escape(this.GroupName) + "</groupName>" +
 				"<groupEntries>";
 
             // Hashtable order is unspecified, so entries may be written in a different order than
