@@ -443,7 +443,7 @@ namespace AMP.Upgrade
         {
             // The old formats are stored as sample dates and mapped to .NET-style patterns; an
             // unknown format keeps its text with every "%" removed.
-            if (amp1Format == "3/14/2001") return "d/M/yyyy"; 
+            if (amp1Format == "3/14/2001") return "M/d/yyyy"; 
             if (amp1Format == "Wednesday, March 14, 2001") return "dddd, MMMM d, yyyy"; 
             if (amp1Format == "3/14") return "M/d"; 
             if (amp1Format == "3/14/01") return "M/d/yy"; 
@@ -452,8 +452,8 @@ namespace AMP.Upgrade
             if (amp1Format == "Mar-01") return "MMM-yy"; 
             if (amp1Format == "March-01") return "MMMM-yy"; 
             if (amp1Format == "March 14, 2001") return "MMMM d, yyyy"; 
-            if (amp1Format == "3/14/01 1:30 PM") return "d/M/yyyy h:mm tt"; 
-            if (amp1Format == "3/14/01 13:30") return "d/M/yyyy h:mm"; 
+            if (amp1Format == "3/14/01 1:30 PM") return "M/d/yyyy h:mm tt"; 
+            if (amp1Format == "3/14/01 13:30") return "M/d/yyyy h:mm"; 
             if (amp1Format == "M") return "M"; 
             if (amp1Format == "M-01") return "M-yy"; 
             if (amp1Format == "14-Mar-2001") return "dd-MMM-yyyy";
