@@ -442,7 +442,10 @@ namespace AMP {
                 object wdUnit = Microsoft.Office.Interop.Word.WdUnits.wdCharacter;
                 object num = 1;
                 while (r2.XMLNodes == null || r2.XMLNodes.Count == 0) {
-                    r2.MoveEnd(ref wdUnit, ref num);
+                    if (r2.MoveEnd(ref wdUnit, ref num) == 0) {
+                        WordApp.ActiveWindow.SetFocus();
+                        return;
+                    }
                 }
                 if (r2.XMLNodes.get_Item(1).BaseName != WordTools.ELEM_AMP) {
                     r2 = r2.XMLNodes.get_Item(1).Range;
