@@ -205,13 +205,20 @@ namespace Publish.Processing
                 else if (xmlReader.Name.StartsWith("amp:"))
                 {
                     //gather the condition!
-                    lineConditions.Add(GetConditionFromElement());
+                    string lineCondition = GetConditionFromElement();
+                    if (!string.IsNullOrEmpty(lineCondition))
+                        lineConditions.Add(lineCondition);
                     //if there is only one row, we add out
                     if (!multiRow)
                     {
-                        output.AddLine("]]></xsl:text><xsl:if test=\"" + GetConcatCondition(lineConditions) + "\"><xsl:text disable-output-escaping=\"yes\"><![CDATA[");
-                        output.AddLine(lineText_);
-                        output.AddLine("]]></xsl:text></xsl:if><xsl:text disable-output-escaping=\"yes\"><![CDATA[");
+                        if (lineConditions.Count == 0)
+                            output.AddLine(lineText_);
+                        else
+                        {
+                            output.AddLine("]]></xsl:text><xsl:if test=\"" + GetConcatCondition(lineConditions) + "\"><xsl:text disable-output-escaping=\"yes\"><![CDATA[");
+                            output.AddLine(lineText_);
+                            output.AddLine("]]></xsl:text></xsl:if><xsl:text disable-output-escaping=\"yes\"><![CDATA[");
+                        }
 
                         rowText_ = "";
                         lineText_ = "";
@@ -222,10 +229,15 @@ namespace Publish.Processing
                     {
                         // Inside a row, the fragment is wrapped in its own xsl:if, and its
                         // condition also counts towards the row's condition.
-                        conditions.Add(GetConcatCondition(lineConditions));
-                        rowText_ += "]]></xsl:text><xsl:if test=\"" + GetConcatCondition(lineConditions) + "\"><xsl:text disable-output-escaping=\"yes\"><![CDATA[";
-                        rowText_ += lineText_;
-                        rowText_ += "]]></xsl:text></xsl:if><xsl:text disable-output-escaping=\"yes\"><![CDATA[";
+                        if (lineConditions.Count == 0)
+                            rowText_ += lineText_;
+                        else
+                        {
+                            conditions.Add(GetConcatCondition(lineConditions));
+                            rowText_ += "]]></xsl:text><xsl:if test=\"" + GetConcatCondition(lineConditions) + "\"><xsl:text disable-output-escaping=\"yes\"><![CDATA[";
+                            rowText_ += lineText_;
+                            rowText_ += "]]></xsl:text></xsl:if><xsl:text disable-output-escaping=\"yes\"><![CDATA[";
+                        }
                         lineText_ = "";
                         lineConditions = new List<string>();
                     }
@@ -239,7 +251,9 @@ namespace Publish.Processing
                     {
                         if (xmlReader.Name.StartsWith("amp:"))
                         {
-                            lineConditions.Add(GetConditionFromElement());
+                            string lineCondition = GetConditionFromElement();
+                            if (!string.IsNullOrEmpty(lineCondition))
+                                lineConditions.Add(lineCondition);
                         }
                         else
                         {
@@ -375,7 +389,7 @@ namespace Publish.Processing
                             {
                                 //End of conditional block
                                 elementCounter--;
-                                if (elementCounter > 0) //still have nested conditionals
+                                if (elementCounter >= 0) //still have nested conditionals
                                     lineText_ += "]]></xsl:text></xsl:if><xsl:text disable-output-escaping=\"yes\"><![CDATA[";
                                 else
                                     return;
