@@ -108,7 +108,7 @@ namespace Publish.Processing
                         // w:t wrappers that the outer template's last line leaves open.
                         if (tempTemplate.LineCount == 1)
                         {
-                            string formattingLine = template.GetLine(template.LineCount - 1);
+                            string formattingLine = template.GetLine(template.LineCount - 2);
                             // After a run close or paragraph opening, both a run and a text
                             // element are needed; after a run opening, only the text element is
                             // needed.
