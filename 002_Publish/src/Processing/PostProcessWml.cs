@@ -52,7 +52,7 @@ namespace Publish.Processing
                         else
                         {
                             // start a new list within the section
-                            sectionListIds[sectionIndex] = Convert.ToInt16(sectionListIds[sectionIndex]) + 1;
+                            sectionListIds[sectionIndex] = Convert.ToInt32(sectionListIds[sectionIndex]) + 1;
                             numId.ReplaceSelf("<w:numId w:val=\"" + Convert.ToString(sectionListIds[sectionIndex]) + "\"/>");
                         }
                     }
