@@ -807,6 +807,12 @@ namespace Publish.Processing
                     else
                     {
                         line += " NodeType=\"Empty\"/>";
+
+                        // Read past the element's own end tag so the caller does not see a stray End.
+                        if (reader.NodeType == XmlNodeType.EndElement && reader.Name.Equals("w:customXml"))
+                        {
+                            reader.Read();
+                        }
                     }
                     return line;
                 }
