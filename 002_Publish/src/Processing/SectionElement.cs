@@ -224,15 +224,25 @@ namespace Publish.Processing {
                             while ((Tools.IsPresentsTag(this.xmlReader) == false)) {
                                 this.xmlReader.Read();
                             }
-                            formatting.AddFormattingTemplate(textAfterFormat);
-                            break;
+                            if ((formatting != null)) {
+                                formatting.AddFormattingTemplate(textAfterFormat);
+                            }
+                            if ((this.xmlReader.LocalName.Equals(EndOfSection) != false)) {
+                                break;
+                            }
+                            formatting = this.EvaluateTag(temp);
+                            textAfterFormat = new Template("textAfterSection");
                         }
                         else if ((this.xmlReader.LocalName.Equals(EndOfSection) != false)) {
-                            formatting.AddFormattingTemplate(textAfterFormat);
+                            if ((formatting != null)) {
+                                formatting.AddFormattingTemplate(textAfterFormat);
+                            }
                             break;
                         }
                         else if ((Tools.IsPresentsTag(this.xmlReader) != false)) {
-                            formatting.AddFormattingTemplate(textAfterFormat);
+                            if ((formatting != null)) {
+                                formatting.AddFormattingTemplate(textAfterFormat);
+                            }
                             formatting = this.EvaluateTag(temp);
                             textAfterFormat = new Template("textAfterSection");
                         }
@@ -339,6 +349,9 @@ namespace Publish.Processing {
                         if ((this.xmlReader.Name.Equals("w:r") || this.xmlReader.Name.Equals("w:p"))) {
                             // paragraph formatting for titles / body format
                             do {
+                                if ((Tools.IsPresentsFormatTag(this.xmlReader) != false)) {
+                                    break;
+                                }
                                 if (this.xmlReader.Name.Equals("w:t")) {
                                     if (part.Name.Equals("TitleFormat")) {
                                         
@@ -394,6 +407,9 @@ namespace Publish.Processing {
                                 }
                             }
                             while (this.xmlReader.Read());
+                            if ((Tools.IsPresentsFormatTag(this.xmlReader) != false)) {
+                                break;
+                            }
                         }
                     }
                 }
@@ -2889,13 +2905,13 @@ namespace Publish.Processing {
             newTemplate.AppendLine("<xsl:when test=\"local-name()=\'content\'\">");
             // Consecutive content nodes share one paragraph, opened at the first and closed at the
             // last of each run of content.
-            newTemplate.AppendLine("<xsl:if test=\"position()=1 or not(preceding-sibling::element()/local-name() = \'content\')\">");
+            newTemplate.AppendLine("<xsl:if test=\"position()=1 or not(preceding-sibling::element()[1]/local-name() = \'content\')\">");
             newTemplate.AppendLine((("<xsl:text disable-output-escaping=\"yes\"><![CDATA[" 
                             + (section.BodyParaProperties + "]]></xsl:text>"))));
             newTemplate.AppendLine("</xsl:if>");
             newTemplate.AppendLine((("<xsl:text disable-output-escaping=\"yes\"><![CDATA[" 
                             + (bodyFormat + "]]></xsl:text>"))));
-            newTemplate.AppendLine("<xsl:if test=\"position()=last() or not(following-sibling::element()/local-name() = \'content\')\">");
+            newTemplate.AppendLine("<xsl:if test=\"position()=last() or not(following-sibling::element()[1]/local-name() = \'content\')\">");
             newTemplate.AppendLine("<xsl:text disable-output-escaping=\"yes\"><![CDATA[</w:p>]]></xsl:text>");
             newTemplate.AppendLine("</xsl:if>");
             newTemplate.AppendLine("</xsl:when>");
