@@ -212,9 +212,8 @@ namespace Publish
                 // start with "Filterless".
                 foreach (Template subsection in _subsectionTemplates)
                 {
-                    // GetAttribute upper-cases filter values, so this prefix test matches only if
-                    // the stored filter's upper-cased form still starts with "Filterless".
-                    if (!subsection.GetAttribute("filter").StartsWith("Filterless") &&
+                    // GetAttribute upper-cases filter values, so the prefix test ignores case.
+                    if (!subsection.GetAttribute("filter").StartsWith("Filterless", StringComparison.OrdinalIgnoreCase) &&
                         !subsection.GetAttribute("filter").Equals(""))
                     {
                         return true;
@@ -234,7 +233,7 @@ namespace Publish
 
                 foreach (Template subsection in _subsectionTemplates)
                 {
-                    if (subsection.GetAttribute("filter").StartsWith("Filterless")         || 
+                    if (subsection.GetAttribute("filter").StartsWith("Filterless", StringComparison.OrdinalIgnoreCase) || 
                         subsection.GetAttribute("filter").Equals(""))
                     {
                         return true;
@@ -735,8 +734,8 @@ namespace Publish
             if (name.Equals("filter"))
             {
                 // Filter values are upper-cased for comparison, so entities are turned back to
-                // lower case and bare apostrophes become "&apos;" for use inside an XSL test
-                // attribute.
+                // lower case. Bare apostrophes are doubled, as an XPath string literal in single
+                // quotes needs.
                 string sFilter = ((string)_attributes[name]).ToUpper();
 
                 sFilter = sFilter.Replace("&AMP;", "&amp;");
@@ -744,7 +743,7 @@ namespace Publish
                 sFilter = sFilter.Replace("&LT;", "&lt;");
                 sFilter = sFilter.Replace("&APOS;", "&apos;");
                 sFilter = sFilter.Replace("&QUOT;", "&quot;");
-                sFilter = sFilter.Replace("'", "&apos;");
+                sFilter = sFilter.Replace("'", "''");
 
                 // Callers compare filters against this trimmed, upper-cased form, so stored
                 // filters must be compared through GetAttribute.
