@@ -81,14 +81,14 @@ namespace Publish
             {
                 XSLContent.Append("<w:p>");
                 XSLContent.Append("<w:r>");
-                // The CDATA block is closed here so outputText runs as XSL. The closing w:t, w:r
-                // and w:p that follow are written as XSL literal result elements, not as unescaped
-                // text.
+                // The CDATA block is closed here so outputText runs as XSL. A new unescaped block
+                // is then opened, so the closing w:t, w:r and w:p that follow are written as raw
+                // text, and the caller must close that block.
                 XSLContent.Append("<w:t xml:space=\"preserve\">]]></xsl:text>");
                 XSLContent.Append("<xsl:call-template name=\"outputText\">");
                 XSLContent.Append("<xsl:with-param name=\"text\" select=\"normalize-space($Context/cda:title)\"/>");
                 XSLContent.Append("</xsl:call-template>");
-                XSLContent.Append("</w:t>");
+                XSLContent.Append("<xsl:text disable-output-escaping=\"yes\"><![CDATA[</w:t>");
                 XSLContent.Append("</w:r>");
                 XSLContent.Append("</w:p>");
             }
@@ -131,8 +131,8 @@ namespace Publish
 
         /// <summary>
         /// This has the same run layout as the non-title branch of defaultParagraph. The string
-        /// opens with "&lt;w:r&gt;]]&gt;&lt;/xsl:text&gt;" and then
-        /// "&lt;w:rPr&gt;]]&gt;&lt;/xsl:text&gt;", so it closes the caller's unescaped block twice
+        /// opens with "&lt;w:r&gt;" and then
+        /// "&lt;w:rPr&gt;]]&gt;&lt;/xsl:text&gt;", so it closes the caller's unescaped block once
         /// before any XSL instruction.
         /// </summary>
         internal static string defaultTableParagraph
@@ -140,7 +140,7 @@ namespace Publish
             get
             {
                 string XSLContent = "";
-                XSLContent += "<w:r>]]></xsl:text>";
+                XSLContent += "<w:r>";
                 XSLContent += "<w:rPr>]]></xsl:text>";
                 XSLContent += "<xsl:variable name=\"styleCode\" select=\"concat(' ', upper-case(./@styleCode), ' ')\"/>";
                 XSLContent += "<xsl:if test=\"contains($styleCode, ' BOLD ')\" ><xsl:text disable-output-escaping=\"yes\"><![CDATA[";
@@ -448,22 +448,22 @@ namespace Publish
         /// <returns>An XmlReader prepared with the string contents</returns>
         internal static XmlReader ConvertToXmlReader(string str)
         {
-            // The text is encoded as UTF-8 bytes rather than read through a StringReader. Any
-            // encoding named in the declaration is ignored as long as the content really is UTF-8.
-            MemoryStream ms = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(str));
+            // The text is read through a StringReader, so any encoding named in the declaration
+            // is ignored.
+            StringReader stringReader = new StringReader(str);
             XmlReaderSettings xrs = new XmlReaderSettings();
             xrs.IgnoreWhitespace = false;
             xrs.IgnoreProcessingInstructions = true;
             // Character checking is turned off, so characters that are invalid in XML but present
             // in WordML text do not stop parsing.
             xrs.CheckCharacters = false;
-            // CloseInput is set so that disposing the reader also disposes the MemoryStream it
+            // CloseInput is set so that disposing the reader also disposes the StringReader it
             // owns.
             xrs.CloseInput = true;
             xrs.ValidationType = ValidationType.None;
             xrs.ValidationFlags = XmlSchemaValidationFlags.None;
             xrs.ConformanceLevel = ConformanceLevel.Document;
-            XmlReader xmlr = XmlReader.Create(ms, xrs);
+            XmlReader xmlr = XmlReader.Create(stringReader, xrs);
             return xmlr;
         }
         /// <summary>
