@@ -229,7 +229,7 @@ namespace Publish.Xsl
                 result.Append("<xsl:variable name=\"CenterTInverse\" select=\"'" + SPACES_CENTER_T_INVERSE + "'\"/>");
                 result.Append("<xsl:variable name=\"borderWidth\" select=\"1\"/>");
             }
-            else if (type == TableType.BORDERLESS)
+            else
             {
                 result.Append("<xsl:variable name=\"UpperLeftCorner\" select=\"''\"/>");
                 result.Append("<xsl:variable name=\"LowerLeftCorner\" select=\"''\"/>");
@@ -247,7 +247,7 @@ namespace Publish.Xsl
 
             //plus the outside header begins
 
-            if (type != TableType.BORDERLESS)
+            if (type != TableType.BORDERLESS && type != TableType.WORD)
             {
                 // disable-output-escaping lets this raw WordprocessingML paragraph and run markup
                 // pass into the document unescaped. Each paragraph opened here is closed by the
@@ -260,7 +260,7 @@ namespace Publish.Xsl
                 // CDA rows can have more cells than the configuration has columns. Any position
                 // past the last configured column reuses the last column's width, padding and
                 // alignment.
-                result.Append("<xsl:variable name=\"pos\" select=\"if (position() &gt; count($padding/item)) then (count($padding/item)) else (position())\"/>");
+                result.Append("<xsl:variable name=\"pos\" select=\"min((1 + sum(for $c in preceding-sibling::*[local-name() = 'td' or local-name() = 'th'] return (if (number($c/@colspan) &gt; 0) then number($c/@colspan) else 1)), count($padding/item)))\"/>");
                 result.Append("<xsl:variable name=\"colSpan\">");
                 result.Append("<xsl:choose>");
                 // A missing or non-numeric colspan gives NaN, and NaN > 0 is false, so such cells
@@ -313,7 +313,7 @@ namespace Publish.Xsl
             //output the boarder markup
             result.Append("<xsl:if test=\"not( $rowPos = $rowLast )\">");
 
-            if (type != TableType.BORDERLESS)
+            if (type != TableType.BORDERLESS && type != TableType.WORD)
             {
                 result.Append("<xsl:text disable-output-escaping=\"yes\"><![CDATA[" + _startPara + _startRow + _startText + "]]></xsl:text>");
                 result.Append("<xsl:value-of select=\"$LeftCross\"/>");
@@ -371,14 +371,14 @@ namespace Publish.Xsl
 
             result.Append("</xsl:for-each>");
 
-            if (type != TableType.BORDERLESS)
+            if (type != TableType.BORDERLESS && type != TableType.WORD)
             {
                 result.Append("<xsl:text disable-output-escaping=\"yes\"><![CDATA[" + _startPara + _startRow + _startText + "]]></xsl:text>");
                 result.Append("<xsl:value-of select=\"$LowerLeftCorner\"/>");
                 //We need to know the widest row we are going to need to render, and it's column span
                 //consider: currentMaxWidth(cell width) + padding + padding + border width * max(1, colspan - 1)
                 result.Append("<xsl:for-each select=\"((./*[local-name()='tbody' or local-name()='thead']/cda:tr)[last()]/*[local-name() = 'td' or local-name() = 'th'])\">"); //check each column
-                result.Append("<xsl:variable name=\"pos\" select=\"if (position() &gt; count($padding/item)) then (count($padding/item)) else (position())\"/>");
+                result.Append("<xsl:variable name=\"pos\" select=\"min((1 + sum(for $c in preceding-sibling::*[local-name() = 'td' or local-name() = 'th'] return (if (number($c/@colspan) &gt; 0) then number($c/@colspan) else 1)), count($padding/item)))\"/>");
                 result.Append("<xsl:variable name=\"colSpan\">");
                 result.Append("<xsl:choose>");
                 result.Append("<xsl:when test=\"number(./@colspan) &gt; 0\">");
@@ -499,7 +499,7 @@ namespace Publish.Xsl
             result.Append("</xsl:variable>");
             result.Append("<xsl:for-each select=\"$cellLines/cell\">"); // col
             result.Append("<xsl:variable name=\"col\" select=\"position()\"/>"); //which column are we dealing with
-            result.Append("<xsl:variable name=\"pos\" select=\"if (position() &gt; count($padding/item)) then (count($padding/item)) else (position())\"/>");
+            result.Append("<xsl:variable name=\"pos\" select=\"number(./@pos)\"/>");
             result.Append("<xsl:variable name=\"currentMaxWidth\" select=\"./@width\"/>");
             // This adds up the lengths of every txt piece on this line. A line can be made of
             // several content nodes with different styles.
@@ -698,10 +698,11 @@ namespace Publish.Xsl
             result.Append("</xsl:otherwise>");
             result.Append("</xsl:choose>");
             result.Append("</xsl:variable>");
-            result.Append("<xsl:variable name=\"pos\" select=\"if (position() &gt; count($padding/item)) then (count($padding/item)) else (position())\"/>");
+            result.Append("<xsl:variable name=\"pos\" select=\"min((1 + sum(for $c in preceding-sibling::*[local-name() = 'td' or local-name() = 'th'] return (if (number($c/@colspan) &gt; 0) then number($c/@colspan) else 1)), count($padding/item)))\"/>");
             result.Append("<xsl:variable name=\"currentMaxWidth\" select=\"mm:calculateMaxWidth($maxWidths, $padding, $borderWidth, $pos, $colSpan, 0)\"/>"); //current width of this cell
             result.Append("<xsl:element name=\"cell\">");
             result.Append("<xsl:attribute name=\"width\" select=\"$currentMaxWidth\"/>");
+            result.Append("<xsl:attribute name=\"pos\" select=\"$pos\"/>");
             // Content nodes whose styleCode holds HIDDEN or BOOKMARK as a whole token are left
             // out. Wrapping starts at node 1 with nothing consumed, an empty line and line 1. Text
             // that sits directly in a cell rather than in cda:content is not selected.
