@@ -285,9 +285,9 @@ namespace Publish.Xsl
             template.AppendLine("<xsl:when test=\"$Type = 'letter'\">");
             // Worked case: Index 3 gives C. Index 28 gives count 2 and letter 2, so B is written
             // and then the function recurses with 2, giving BB. The letter position is taken from
-            // Index mod 26, as substring is 1-based.
-            template.AppendLine("<xsl:variable name=\"count\" select=\"floor($Index div 26) +1\"/>");
-            template.AppendLine("<xsl:variable name=\"letter\" select=\"$Index mod 26\"/>");
+            // (Index - 1) mod 26 plus 1, as substring is 1-based.
+            template.AppendLine("<xsl:variable name=\"count\" select=\"floor(($Index - 1) div 26) +1\"/>");
+            template.AppendLine("<xsl:variable name=\"letter\" select=\"(($Index - 1) mod 26) + 1\"/>");
             template.AppendLine("<xsl:value-of select=\"substring('ABCDEFGHIJKLMNOPQRSTUVWXYZ', $letter, 1)\"/>");
             template.AppendLine("<xsl:if test=\"$count &gt; 1\">");
             template.AppendLine("<xsl:value-of select=\"mm:outputListItem($Index - 26, 'letter')\"/>");
@@ -295,8 +295,8 @@ namespace Publish.Xsl
             template.AppendLine("</xsl:when>");
 
             template.AppendLine("<xsl:when test=\"$Type = 'letterSmall'\">");
-            template.AppendLine("<xsl:variable name=\"count\" select=\"floor($Index div 26) +1\"/>");
-            template.AppendLine("<xsl:variable name=\"letter\" select=\"$Index mod 26\"/>");
+            template.AppendLine("<xsl:variable name=\"count\" select=\"floor(($Index - 1) div 26) +1\"/>");
+            template.AppendLine("<xsl:variable name=\"letter\" select=\"(($Index - 1) mod 26) + 1\"/>");
             template.AppendLine("<xsl:value-of select=\"substring('abcdefghijklmnopqrstuvwxyz', $letter, 1)\"/>");
             template.AppendLine("<xsl:if test=\"$count &gt; 1\">");
             template.AppendLine("<xsl:value-of select=\"mm:outputListItem($Index - 26, 'letterSmall')\"/>");
