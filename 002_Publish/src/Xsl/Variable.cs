@@ -215,8 +215,8 @@ namespace Publish.Xsl
                 throw new ArgumentException("Filter count does not match filterIsCode count");
             }
 
-            // Each filter is inserted between single quotes without escaping, so a title that
-            // contains an apostrophe makes the XPath invalid.
+            // Each filter is inserted between single quotes. Template.GetAttribute has already
+            // doubled any apostrophe in a title, which is how an XPath 2.0 string literal carries it.
             char q = '\'';
             string variable = "<xsl:variable name=\"SectionTitleFormat\" select=\"string-length(/cda:ClinicalDocument/cda:component/cda:bodyChoice/cda:structuredBody/cda:component/cda:section";
             for (int i = 0; i < filter.Length; i++)
