@@ -26,15 +26,16 @@ namespace SyteLio.DataView
 		public static void initAuthorHash() {
 			if (authorHash != null)
 				return;
-			authorHash = new Hashtable();
+			Hashtable table = new Hashtable();
 			ServerAccess.ServerAccess access = ServerAccess.ServerAccessConfigDialog.getSingleton().getServerAccess();
 			ObjectId rootOid = ObjectIdTools.construct(ServerAccessConfigDialog.getSingleton().Customer);
 			ContentDescriptor[] contentDesc = access.getServiceCatalog().getDataPartitionContentBelow(rootOid);
 			foreach (ContentDescriptor desc in contentDesc) {
 				if (desc.objectId.extension.IndexOf("Author")>=0) {
-					authorHash.Add(ObjectIdTools.toString(desc.objectId), desc);
+					table.Add(ObjectIdTools.toString(desc.objectId), desc);
 				}
 			}
+			authorHash = table;
 		}
 
 		public static ContentDescriptor getAuthorDescriptor(ObjectId authorId) {
