@@ -278,6 +278,19 @@ namespace AMP.Tests
         }
 
         [Fact]
+        public void AConditionalInsideAnotherInAConditionBlockRenders()
+        {
+            string title = "/cda:ClinicalDocument/cda:title";
+            open(E("ConditionBlock", P(R("Vitals: ") + E("Conditional", R("outer ") + E("Conditional", R("inner"), "path", title) + R(" tail"), "path", title))));
+            EvnoRexPublish.EvnoRexPublish engine = new EvnoRexPublish.EvnoRexPublish();
+            byte[] template = engine.CompileAMPTemplate(doc_.WordOpenXML, null, "test");
+            string rendered = System.Text.Encoding.UTF8.GetString(engine.Render(System.Text.Encoding.UTF8.GetBytes(
+                "<ClinicalDocument xmlns='urn:hl7-org:v3'><title>Consultation Note</title></ClinicalDocument>"), template, null));
+            Assert.Contains("<w:t>inner</w:t>", rendered);
+            Assert.Contains("<w:t> tail</w:t>", rendered);
+        }
+
+        [Fact]
         public void EachGenericElementInsertsShowsItsPanelAndRendersOnceConfigured()
         {
             string[] names = { "Section", "Date", "DOB", "DocTitle", "MRN", "MT", "CustomProperty", "XPath",

@@ -279,6 +279,13 @@ namespace AMP.Tests
             Assert.Equal("PLANÏHISTORY", ConfigPanels.Attr(doc, "Section", "filter"));
             Assert.Equal("Title of PLAN; HISTORY", ConfigPanels.Node(doc, "TitleFormat").Text);
 
+            // An entry whose text is cleared goes when Enter is pressed.
+            ConfigPanels.Click(ConfigPanels.Find<Button>(config, "addButton"));
+            edit.Text = "";
+            typeof(Control).GetMethod("OnKeyUp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(edit, new object[] { new KeyEventArgs(Keys.Enter) });
+            Assert.Equal(2, list.Items.Count);
+            Assert.Equal("PLANÏHISTORY", ConfigPanels.Attr(doc, "Section", "filter"));
+
             // The user clicks the first entry, taking the focus from the edit box.
             list.Focus();
             list.SelectedIndex = 0;
@@ -328,6 +335,14 @@ namespace AMP.Tests
             Assert.Equal("20;L;1#12;R;1", ConfigPanels.Attr(doc, "TableFormat", "configuration"));
             // The CDA table comes out as plain text in the configured columns.
             Assert.Contains("\n  Temp                       37.2  \n", ConfigPanels.Preview(doc, ConfigPanels.Cda()));
+
+            // A cell after one that spans two columns takes the third column's width and alignment.
+            ConfigPanels.Click(ConfigPanels.Find<Button>(table, "addButton"));
+            grid.Rows[2].Cells[1].Value = "8";
+            grid.Rows[2].Cells[2].Value = "R";
+            string spanned = ConfigPanels.Cda().Replace("<td><content>37.2</content></td></tr>", "<td><content>37.2</content></td><td><content>C</content></td></tr>" +
+                "<tr><td colspan='2'><content>Pulse</content></td><td><content>72</content></td></tr>");
+            Assert.Contains("\n  Pulse                                 72  \n", ConfigPanels.Preview(doc, spanned));
         }
 
         [Fact]

@@ -61,6 +61,12 @@ namespace Publish.Tests
             Assert.Contains("HISTORY\nPatient reports a mild cough for three days.\n", text);
             Assert.DoesNotContain("Rest and fluids.", text);
             Assert.DoesNotContain("***RENDERENGINEVERSION***", wordML);
+
+            // A title filter holding an apostrophe still finds its section.
+            EvnoRexPublish.EvnoRexPublish engine = new EvnoRexPublish.EvnoRexPublish();
+            byte[] template = engine.CompileAMPTemplate(File.ReadAllText(DataFile("amp-sample.wordml.xml")).Replace("w:val=\"HISTORY\"", "w:val=\"PATIENT'S HISTORY\""), null, "1.0.0.0");
+            byte[] cda = Encoding.UTF8.GetBytes(File.ReadAllText(DataFile("cda-sample.xml")).Replace(">HISTORY<", ">Patient's history<"));
+            Assert.Contains("Patient reports a mild cough", DocumentText(Load(Encoding.UTF8.GetString(engine.Render(cda, template, null)))));
         }
 
         [Fact]
