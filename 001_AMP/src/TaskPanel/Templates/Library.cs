@@ -254,9 +254,9 @@ namespace AMP.TaskPanel.Templates
                 {
                     return;
                 }
-                bool shared = question_dialog == DialogResult.No;
+                bool copyLocal = question_dialog == DialogResult.No;
 
-                TemplateLibrary new_lib = TemplateLibrary.ImportFromFile(openFileDialog1.FileName, shared);
+                TemplateLibrary new_lib = TemplateLibrary.ImportFromFile(openFileDialog1.FileName, copyLocal);
 
                 // check whether the new lib has already an entry in the collection then ask whether to replace it or not
                 if (ThisAddIn.TemplateLibraryCollection.getLibCollection().ContainsKey(new_lib.LibName))
