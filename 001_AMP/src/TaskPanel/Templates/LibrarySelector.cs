@@ -78,12 +78,12 @@ namespace AMP.TaskPanel.Templates
 
         private void GroupRemoveButton_Click(object sender, EventArgs e)
         {
-            String libName = ((TemplateLibrary)getCurrentTemplateLibrary()).LibName;
-            String groupName = ((TemplateLibraryGroup)getCurrentTemplateLibraryGroup()).GroupName;
+            String libName = getCurrentTemplateLibrary().LibName;
+            String groupName = getCurrentTemplateLibraryGroup().GroupName;
             DialogResult result = MessageBox.Show("Do you really want to delete the group " + groupName + " and its content from the library " + libName + "?", "Delete Group", MessageBoxButtons.YesNo);
             if (result == DialogResult.Yes)
             {
-                ((TemplateLibrary)getCurrentTemplateLibrary()).LibEntries.Remove(((TemplateLibraryGroup)getCurrentTemplateLibraryGroup()).GroupName);
+                getCurrentTemplateLibrary().LibEntries.Remove(getCurrentTemplateLibraryGroup().GroupName);
                 ThisAddIn.TemplateLibraryCollection.saveToFile();
                 UpdateLibNames();
                 SelectItems(libName, null);
@@ -96,7 +96,7 @@ namespace AMP.TaskPanel.Templates
         /// </summary>
         private void GroupAddButton_Click(object sender, EventArgs e)
         {
-            TemplateLibrary curLib = (TemplateLibrary)getCurrentTemplateLibrary();
+            TemplateLibrary curLib = getCurrentTemplateLibrary();
             int number = 1;
             String name = "Group" + number;
 
@@ -116,7 +116,7 @@ namespace AMP.TaskPanel.Templates
         /// </summary>
         private void LibraryRemoveButton_Click(object sender, EventArgs e)
         {
-            TemplateLibrary curLib = (TemplateLibrary)getCurrentTemplateLibrary();
+            TemplateLibrary curLib = getCurrentTemplateLibrary();
             DialogResult result = MessageBox.Show("Do you really want to delete the library " + curLib.LibName + " and its content?", "Delete Group", MessageBoxButtons.YesNo);
             if (result == DialogResult.Yes)
             {
@@ -321,7 +321,7 @@ namespace AMP.TaskPanel.Templates
                 groupCombo.RemoveButton.Enabled = false;
                 return;
             }
-            if ((getCurrentTemplateLibrary().LibName == WordTools.WELREVAN_LIB) || !((TemplateLibrary)getCurrentTemplateLibrary()).IsLocal)
+            if ((getCurrentTemplateLibrary().LibName == WordTools.WELREVAN_LIB) || !getCurrentTemplateLibrary().IsLocal)
             {
                 libraryCombo.AddButton.Enabled = true;
                 libraryCombo.RemoveButton.Enabled = !getCurrentTemplateLibrary().IsLocal;
