@@ -445,9 +445,6 @@ namespace AMP.TaskPanel.Config.Elements {
                         maxHeight += control.Height;
                     }
 
-                    int cols = flowLayoutPanel1.Width / 200;
-                    float rows = (float) flowLayoutPanel1.Controls.Count / (float) cols;
-
                     maxHeight = flowLayoutPanel1.PreferredSize.Height;
                     
                 } else {
