@@ -14,6 +14,8 @@ namespace Publish.Xsl
         private static String _startText = "</w:rPr><w:t xml:space=\"preserve\">";
         private static String _endRow = "</w:t></w:r>";
         private static String _endPara = "</w:p>";
+        // A cell's column: one past the columns its earlier cells span, capped at the last configured column.
+        private static String _cellPos = "<xsl:variable name=\"pos\" select=\"min((1 + sum(for $c in preceding-sibling::*[local-name() = 'td' or local-name() = 'th'] return (if (number($c/@colspan) &gt; 0) then number($c/@colspan) else 1)), count($padding/item)))\"/>";
 
         private static Char FANCY_VERTICAL = '║';
         private static Char FANCY_HORIZONTAL = '═';
@@ -260,7 +262,7 @@ namespace Publish.Xsl
                 // CDA rows can have more cells than the configuration has columns. Any position
                 // past the last configured column reuses the last column's width, padding and
                 // alignment.
-                result.Append("<xsl:variable name=\"pos\" select=\"min((1 + sum(for $c in preceding-sibling::*[local-name() = 'td' or local-name() = 'th'] return (if (number($c/@colspan) &gt; 0) then number($c/@colspan) else 1)), count($padding/item)))\"/>");
+                result.Append(_cellPos);
                 result.Append("<xsl:variable name=\"colSpan\">");
                 result.Append("<xsl:choose>");
                 // A missing or non-numeric colspan gives NaN, and NaN > 0 is false, so such cells
@@ -378,7 +380,7 @@ namespace Publish.Xsl
                 //We need to know the widest row we are going to need to render, and it's column span
                 //consider: currentMaxWidth(cell width) + padding + padding + border width * max(1, colspan - 1)
                 result.Append("<xsl:for-each select=\"((./*[local-name()='tbody' or local-name()='thead']/cda:tr)[last()]/*[local-name() = 'td' or local-name() = 'th'])\">"); //check each column
-                result.Append("<xsl:variable name=\"pos\" select=\"min((1 + sum(for $c in preceding-sibling::*[local-name() = 'td' or local-name() = 'th'] return (if (number($c/@colspan) &gt; 0) then number($c/@colspan) else 1)), count($padding/item)))\"/>");
+                result.Append(_cellPos);
                 result.Append("<xsl:variable name=\"colSpan\">");
                 result.Append("<xsl:choose>");
                 result.Append("<xsl:when test=\"number(./@colspan) &gt; 0\">");
@@ -698,7 +700,7 @@ namespace Publish.Xsl
             result.Append("</xsl:otherwise>");
             result.Append("</xsl:choose>");
             result.Append("</xsl:variable>");
-            result.Append("<xsl:variable name=\"pos\" select=\"min((1 + sum(for $c in preceding-sibling::*[local-name() = 'td' or local-name() = 'th'] return (if (number($c/@colspan) &gt; 0) then number($c/@colspan) else 1)), count($padding/item)))\"/>");
+            result.Append(_cellPos);
             result.Append("<xsl:variable name=\"currentMaxWidth\" select=\"mm:calculateMaxWidth($maxWidths, $padding, $borderWidth, $pos, $colSpan, 0)\"/>"); //current width of this cell
             result.Append("<xsl:element name=\"cell\">");
             result.Append("<xsl:attribute name=\"width\" select=\"$currentMaxWidth\"/>");
