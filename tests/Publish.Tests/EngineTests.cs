@@ -67,6 +67,10 @@ namespace Publish.Tests
             byte[] template = engine.CompileAMPTemplate(File.ReadAllText(DataFile("amp-sample.wordml.xml")).Replace("w:val=\"HISTORY\"", "w:val=\"PATIENT'S HISTORY\""), null, "1.0.0.0");
             byte[] cda = Encoding.UTF8.GetBytes(File.ReadAllText(DataFile("cda-sample.xml")).Replace(">HISTORY<", ">Patient's history<"));
             Assert.Contains("Patient reports a mild cough", DocumentText(Load(Encoding.UTF8.GetString(engine.Render(cda, template, null)))));
+
+            // A filtered section without title or body format still gives a stylesheet that runs.
+            template = engine.CompileAMPTemplate(File.ReadAllText(DataFile("amp-sample.wordml.xml")).Replace("<w:p><w:r><w:t>End of document.", "<w:customXml w:uri=\"http://www.welrevan.com/AMP.xsd\" w:element=\"Section\"><w:customXmlPr><w:attr w:name=\"filter\" w:val=\"PLAN\"/></w:customXmlPr><w:p><w:r><w:t>Plan</w:t></w:r></w:p></w:customXml><w:p><w:r><w:t>End of document."), null, "1.0.0.0");
+            Assert.Contains("End of document.", DocumentText(Load(Encoding.UTF8.GetString(engine.Render(File.ReadAllBytes(DataFile("cda-sample.xml")), template, null)))));
         }
 
         [Fact]

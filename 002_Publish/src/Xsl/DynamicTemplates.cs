@@ -147,11 +147,11 @@ namespace Publish.Xsl
                             sectionChooser.AppendLine(parameters.ToString());
                             sectionChooser.AppendLine("</xsl:call-template>");
                         }
-                        
-                        if (output.Ordering.Equals("template"))
-                        {
-                            sectionChooser.AppendLine("</xsl:if>");
-                        }
+                    }
+
+                    if (output.Ordering.Equals("template"))
+                    {
+                        sectionChooser.AppendLine("</xsl:if>");
                     }
 
                     sectionChooser.AppendLine("</xsl:when>");
