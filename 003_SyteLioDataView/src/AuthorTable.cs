@@ -170,7 +170,7 @@ namespace SyteLio.DataView
 		{
 			serviceOId_ = serviceId;
 			initTableStructure();
-			// The first build is a full one, which also clears every cache except the id cache.
+			// The first build is a full one, which also clears every cache.
 			BuildTable(false);
 		}
 		/// <summary>
@@ -242,8 +242,8 @@ namespace SyteLio.DataView
 			columnVisiblilty_.Add(OID,false);
 		}
 		/// <summary>
-		/// Clear the local caches for status, new authors, deleted authors and
-		/// authors modifications.
+		/// Clear the local caches for status, new authors, deleted authors,
+		/// authors modifications and external id changes.
 		/// </summary>
 		private void clearCache()
 		{
@@ -251,6 +251,7 @@ namespace SyteLio.DataView
 			statusCache.Clear();
 			newCache.Clear();
 			deleteCache.Clear();
+			eidCache.Clear();
 		}
 
 		/// <summary>
@@ -267,7 +268,7 @@ namespace SyteLio.DataView
 			{
 				AuthorProfile ap = (AuthorProfile)modifiedCache[id];
 				if (eidCache.ContainsKey(ap.externalId))
-					ap.externalId = (string)eidCache[ap.externalId];
+					ap = withPendingId(ap, (string)eidCache[ap.externalId]);
 				return ap;
 			}
 			if (newCache.Contains(id))
@@ -275,6 +276,18 @@ namespace SyteLio.DataView
 			if (deleteCache.Contains(id))
 				return (AuthorProfile)deleteCache[id];
 			return null;
+		}
+		/// <summary>
+		/// A copy of a staged profile that carries the pending new external id, so that the cached
+		/// profile keeps the original id its entries are keyed by.
+		/// </summary>
+		private AuthorProfile withPendingId(AuthorProfile ap, string newId)
+		{
+			AuthorProfile shown = new AuthorProfile();
+			shown.objectId = ap.objectId;
+			shown.name = ap.name;
+			shown.externalId = newId;
+			return shown;
 		}
 		/// <summary>
 		/// Adds an author's new status setting to the status cache which authors have
@@ -470,13 +483,12 @@ namespace SyteLio.DataView
 		/// <param name="status">The new status to stage.</param>
 		public void cacheStatusChange(string externalId,int status)
 		{
-			// containsID can return -1, and the lookup just below indexes the row before the -1
-			// check further down.
+			// containsID returns -1 for an id that is not in the table; nothing is staged then.
 			int row = containsID(externalId);
 			// A row built from the older listing has an empty status, so the current status is
 			// fetched from the server first; if that fails the row stays empty and the comparison
 			// below treats any new status as a change.
-			if (Rows[row][AuthorTable.STATUS] == null || (string)Rows[row][AuthorTable.STATUS] == "")
+			if (row != -1 && (Rows[row][AuthorTable.STATUS] == null || (string)Rows[row][AuthorTable.STATUS] == ""))
 			{
 				try
 				{
@@ -681,6 +693,9 @@ namespace SyteLio.DataView
 		/// </summary>
 		public void commitChanges()
 		{
+			// The service is got first, so a failed server access leaves neither the flag below set
+			// nor a progress form open.
+			AuthorServiceCache authServ = ServerAccessConfigDialog.getSingleton().getServerAccess().getAuthorService();
 			// While this flag is set, hasUpdates reports nothing and BuildTable(ObjectId) returns
 			// at once, which keeps event handlers from rebuilding the table in the middle of a
 			// commit.
@@ -695,7 +710,6 @@ namespace SyteLio.DataView
 
 			int bad = 0;
 			int succ = 0;
-			AuthorServiceCache authServ = ServerAccessConfigDialog.getSingleton().getServerAccess().getAuthorService();
 			List<string> toRemove = new List<string>();
 			try
 			{
@@ -763,6 +777,9 @@ namespace SyteLio.DataView
 							int row = containsID(ap.externalId);
 							Rows[row][NEW] = false;
 							Rows[row][OID] = ObjectIdTools.toString(ap.objectId);
+							// The row joins the build's content, so the next BuildTable updates it
+							// instead of keeping a copy that is not in the table.
+							currentTableContent_[ObjectIdTools.toString(ap.objectId)] = Rows[row];
 						}
 						succ++;
 					}
@@ -981,17 +998,23 @@ namespace SyteLio.DataView
 			// selected_ is not checked against the row count, so a stale index after rows are
 			// removed throws.
 			string id = (string)Rows[selected_][ID];
+			// The caches are keyed by the original id, which a row shows no more once it shows a
+			// pending id change.
+			string key = id;
+			foreach (DictionaryEntry de in eidCache)
+				if ((string)de.Value == id)
+					key = (string)de.Key;
 			if (id != null)
 			{
-				if (modifiedCache.Contains(id))
+				if (modifiedCache.Contains(key))
 				{
-					AuthorProfile ap = (AuthorProfile)modifiedCache[id];
+					AuthorProfile ap = (AuthorProfile)modifiedCache[key];
 					if (eidCache.ContainsKey(id))
-						ap.externalId = (string)eidCache[id];
+						ap = withPendingId(ap, (string)eidCache[id]);
 					return ap;
 				}
-				else if (newCache.Contains(id))
-					return (AuthorProfile)newCache[id];
+				else if (newCache.Contains(key))
+					return (AuthorProfile)newCache[key];
 				else
 				{
 					try
@@ -1079,8 +1102,7 @@ namespace SyteLio.DataView
 		/// new content, or update it.</param>
 		public void BuildTable(bool update)
 		{
-			// A null service leaves the table empty with every cache cleared, though a pending id
-			// change in eidCache is kept.
+			// A null service leaves the table empty with every cache cleared.
 			if (serviceOId_ == null)
 			{
 				// Treat a null service as empty table.
@@ -1092,7 +1114,7 @@ namespace SyteLio.DataView
 			try
 			{
 				// Without update, or on the first build, all rows and caches are cleared, so
-				// staged changes except id changes are lost.
+				// staged changes are lost.
 				if (!update || currentTableContent_ == null)
 				{
 					Rows.Clear();
@@ -1134,11 +1156,8 @@ namespace SyteLio.DataView
 						    ad.authorStatus =(int)statusCache[ad.externalId];
 					    if (modifiedCache.Contains(ad.externalId))
 						{
-						    // Only the first four name parts are joined here, in part order, while
-						    // getName uses prefix, first, middle, last and suffix; a profile with
-						    // fewer than four parts throws and the outer handler abandons the
-						    // build.
-						    ad.description = ((AuthorProfile)modifiedCache[ad.externalId]).name.entityNamePart[0].text+" "+((AuthorProfile)modifiedCache[ad.externalId]).name.entityNamePart[1].text+" "+((AuthorProfile)modifiedCache[ad.externalId]).name.entityNamePart[2].text+" "+((AuthorProfile)modifiedCache[ad.externalId]).name.entityNamePart[3].text;
+						    // The staged name is shown as cacheEdit shows it.
+						    ad.description = getName((AuthorProfile)modifiedCache[ad.externalId]);
 						    ad.description = ad.description.Replace("  ", " ").Trim();
 						}
 					    if (eidCache.Contains(ad.externalId))

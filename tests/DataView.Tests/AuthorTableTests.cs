@@ -154,6 +154,69 @@ namespace DataView.Tests
         }
 
         [Fact]
+        public void AnIdChangeStagedWithAnEditIsShownFoundAndCommitted()
+        {
+            string store = TestStore.Write(2420);
+            AuthorTable table = new AuthorTable(TestStore.Service);
+            AuthorProfile smith = profile(table, "jsmith");
+            smith.name.entityNamePart[1].text = "Smyth";
+            table.cacheEdit(smith);
+            table.addToEidCache("jsmith", "jsmith2");
+            Assert.Equal("jsmith2", table.getAuthorFromCache("jsmith").externalId);
+
+            // an update build shows the staged two-part name and the pending id
+            Assert.Empty(TestStore.AnswerModals(delegate { table.BuildTable(true); }, null));
+            Assert.Equal("John Smyth", (string)table.Rows.Find(ObjectIdTools.toString(new ObjectId(TestStore.JSMITH, "Author")))[AuthorTable.NAME]);
+            // the row that shows the pending id gives the staged profile
+            Assert.Equal("Smyth", EntityNameTools.getLastName(profile(table, "jsmith2").name));
+
+            Assert.Empty(TestStore.AnswerModals(delegate { table.commitChanges(); }, null));
+            Assert.False(table.hasUpdates());
+            Assert.Equal("Smyth", TestStore.Author(store, "jsmith2").SelectSingleNode("name/part[@type='FAM']").InnerText);
+
+            // a full build drops an id change still pending
+            table.addToEidCache("mjones", "mjones2");
+            table.ServiceOId = TestStore.Service;
+            Assert.False(table.hasUpdates());
+        }
+
+        [Fact]
+        public void AnUnknownIdAFailedLoginAndAnAuthorGoneFromTheServerLeaveTheTableWorking()
+        {
+            string store = TestStore.Write(2420);
+            AuthorTable table = new AuthorTable(TestStore.Service);
+            table.cacheStatusChange("nobody", 1);
+            Assert.False(table.hasUpdates());
+
+            // a commit that cannot reach the server keeps the staged change for the next one
+            table.cacheStatusChange("mjones", 2);
+            ServerAccessConfigDialog login = ServerAccessConfigDialog.getSingleton();
+            login.Server = "";
+            Assert.False(login.Connect());
+            Assert.Throws<InvalidOperationException>(delegate { table.commitChanges(); });
+            login.Server = store;
+            Assert.True(login.Connect(), login.LastError);
+            Assert.True(table.hasUpdates());
+
+            // an author created by a commit, then removed on the server, leaves at the next update
+            AuthorProfile newbie = new AuthorProfile();
+            newbie.externalId = "newbie";
+            newbie.objectId = new ObjectId("local.1", "Author");
+            newbie.name = new EntityName();
+            newbie.name.entityNamePart = new EntityNamePart[] { new EntityNamePart("FAM", "Newbie") };
+            table.cacheEdit(newbie);
+            table.commitChanges();
+            table.BuildTable(true);
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            doc.Load(store);
+            System.Xml.XmlNode gone = doc.SelectSingleNode("//node[@externalId='newbie']");
+            gone.ParentNode.RemoveChild(gone);
+            doc.Save(store);
+            Assert.Empty(TestStore.AnswerModals(delegate { table.BuildTable(true); }, null));
+            Assert.Equal(3, table.Rows.Count);
+        }
+
+        [Fact]
         public void SelectingAuthorsRaisesTheirOids()
         {
             TestStore.Write(2420);
