@@ -50,9 +50,8 @@ namespace SyteLio.DataView
 		}
 		
 		/// <summary>
-		/// Copies state from another tree. The collections are shallow copies, so nodeHash_ and
-		/// markedNodes still hold the source tree's node objects. The source must already have a
-		/// root node.
+		/// Copies state from another tree. nodeHash_ and markedNodes are pointed at this tree's
+		/// copies of the source's nodes. The source must already have a root node.
 		/// </summary>
 		public void cloneTree(FastServiceCatalogTree sourceTree) {
 			this.showThisOidPath_ = sourceTree.showThisOidPath_;
@@ -78,6 +77,7 @@ namespace SyteLio.DataView
 			this.addUserAccount_ = sourceTree.addUserAccount_;
 
 			this.treeView1.Nodes.Add((TreeNode)sourceTree.treeView1.Nodes[0].Clone());
+			adoptCopies(sourceTree.treeView1.Nodes[0], this.treeView1.Nodes[0]);
 			
 			// Resets the message label to its designer settings.
 			this.messageLabel.BackColor = System.Drawing.Color.Gray;
@@ -89,6 +89,21 @@ namespace SyteLio.DataView
 			this.messageLabel.Visible = false;	
 		}
 		
+		/// <summary>
+		/// Puts each copy in place of its source node in nodeHash_ and markedNodes. Clone copies
+		/// the children in order, so both trees are walked side by side.
+		/// </summary>
+		private void adoptCopies(TreeNode source, TreeNode copy) {
+			string key = minRoot(((OIdNode)copy).oid.root);
+			if (this.nodeHash_[key] == source)
+				this.nodeHash_[key] = copy;
+			int marked = this.markedNodes.IndexOf(source);
+			if (marked >= 0)
+				this.markedNodes[marked] = copy;
+			for (int i = 0; i < source.Nodes.Count; i++)
+				adoptCopies(source.Nodes[i], copy.Nodes[i]);
+		}
+
 		private string minRoot(string oidRoot) {
 			if (oidRoot==this.root_.root)
 				return "";

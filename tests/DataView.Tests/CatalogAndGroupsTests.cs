@@ -76,6 +76,18 @@ namespace DataView.Tests
 
                 tree.MarkNodes(new ObjectId[] { jones }, new string[] { "picked" });
                 Assert.Equal("Mary Jones [mjones] (picked)", tree.GetSelectedNode().Text);
+
+                // a copy of the tree clears and renames its own nodes, not the source's
+                FastServiceCatalogTree copy = new FastServiceCatalogTree();
+                using (TestStore.Host(copy))
+                {
+                    copy.cloneTree(tree);
+                    copy.ClearMarkedNodes();
+                    copy.renameNodes(new ObjectId[] { jones }, new string[] { "Mary Smith" });
+                    copy.SelectNode(jones);
+                    Assert.Equal("Mary Smith", copy.GetSelectedNode().Text);
+                }
+                Assert.Equal("Mary Jones [mjones] (picked)", tree.GetSelectedNode().Text);
                 tree.ClearMarkedNodes();
                 Assert.Equal("Mary Jones [mjones]", tree.GetSelectedNode().Text);
             }
