@@ -998,8 +998,8 @@ namespace SyteLio.DataView
 			// selected_ is not checked against the row count, so a stale index after rows are
 			// removed throws.
 			string id = (string)Rows[selected_][ID];
-			// The caches are keyed by the original id, which a row shows no more once it shows a
-			// pending id change.
+			// The caches are keyed by the original id; a row with a pending id change shows the new
+			// one.
 			string key = id;
 			foreach (DictionaryEntry de in eidCache)
 				if ((string)de.Value == id)
