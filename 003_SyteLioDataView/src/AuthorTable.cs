@@ -779,7 +779,7 @@ namespace SyteLio.DataView
 							Rows[row][OID] = ObjectIdTools.toString(ap.objectId);
 							// The row joins the build's content, so the next BuildTable updates it
 							// instead of keeping a copy that is not in the table.
-							currentTableContent_[ObjectIdTools.toString(ap.objectId)] = Rows[row];
+							currentTableContent_[(string)Rows[row][OID]] = Rows[row];
 						}
 						succ++;
 					}
